@@ -1,0 +1,87 @@
+//****************************************************************************
+/// <summary>
+/// Franchise type.
+/// </summary>
+public enum FranchiseType
+{
+	Invalid = -1, 	/// Invalid franchise type.
+	/// <summary>
+	/// Values are implicit from zero upward, so reordering or inserting here renumbers every later
+	/// franchise.
+	/// </summary>
+	FireworkFoundry,
+	PaydayPawn,
+	SlurpeeMart,
+	ArchBurger,
+	BassetHoundBuses,
+	MotoCityStadium,
+	AutoPartOutlet,
+	SodaworksShop,
+	CoffeeBeanBistro,
+	MuseumOfRiches,
+	NationalSpySupply,
+	KickbackBank,
+	CashCouture,
+	MillionaireMovies,
+	TimelessDiamonds,
+	PlanetMoneywood,
+	ToylandTreasury,
+	PrizePaidArcade,
+	TapTempura,
+	NASTAPExchange,
+	VolcanoVault,
+	TycoonTowers,
+	TriassicPark,
+	LavaLabsEnergy,
+	RayGunEmporium,
+	DroidDepot,
+	GalaxyNewsNetwork,
+	Area52Labs,
+	MilkyWayMine,
+	SpaceJamCafe,
+	Moonwalkers,
+	MoonRockMarket,
+	BlackHoleBank,
+	PlutoniumPizza,
+	KorbenCabs,
+	GalacticGateway,
+	DeepSeaSandwiches,
+	UnderwaterLoans,
+	ShipwreckFunpark,
+	FishOilFracking,
+	WarpSpeedWeddings,
+	MultiverseMagic,
+	BlackjackBeyond,
+	SteakSpace,
+	SuperStarSolar,
+	EZMoneyHedgeFund,
+	HatchmartSupercenter,
+	EventHorizonFuels,
+	BananaHammocks,
+	NanasPrimeEats,
+	PrimatePrimary,
+	HungryHoard,
+	BananaORama,
+	TarPitTires,
+	BarrelBoutique,
+	CopaBanana,
+	AlabananaUniversity,
+	MonkeyMint,
+	CircusBananimus,
+	InfernoForge,
+	MonkeyMarket,
+	CandyConfections,
+	DamselDungeon,
+	AbracadabraAlchemy,
+	MajesticMelodrama,
+	MonkeyWrenchWorks,
+	CavalierCuts,
+	ApeXShipping,
+	FancifulBananciful,
+	MonkeyhattanProject,
+	BANANASDAQ,
+	/// <summary>
+	/// Add new franchises after this one, so that existing numeric values stay the same.
+	/// </summary>
+	ChimpDales
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Each value equals its percentage, so a member casts straight to the number it names, e.g. TopTen
+/// is 10.
+/// </summary>
+public enum Percentile
+{
+    Invalid = -1,
+    TopOne = 1,
+    TopTwo = 2,
+    TopThree = 3,
+    TopTen = 10,
+    TopTwentyFive = 25,
+    TopFifty = 50,
+    TopEighty = 80,
+    TopNinety = 90,
+    TopHundred = 100
+}

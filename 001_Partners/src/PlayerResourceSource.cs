@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Values are implicit from 0, so a new source goes at the end or every stored or reported number
+/// after it changes.
+/// </summary>
+public enum PlayerResourceSource
+{
+    Invalid = -1,
+    Achievement,
+    AdVideo,
+    AdvisorDuplicate,
+    CloudPatch,
+    CloudSaveResolution,
+    CrateKey,
+    DailyGift,
+    DebugMenu,
+    Facebook,
+    Festival,
+    Franchise,
+    GoldEmpire,
+    ProfitBoost,
+    IAP,
+    IAPEntitlement,
+    IAPSubscription,
+    LuckyEvent,
+    NotEnoughCurrency,
+    Notifications,
+    Tapjoy,
+    IronSource,
+    Patch,
+    Pack,
+    Perk,
+    Prestige,
+    PrestigeRebuild,
+    ProductGacha,
+    ProductGoldEmpire,
+    ProductInterstitial,
+    ProductShop,
+    PushNotification,
+    PushNotificationRefund,
+    Quest,
+    QuestRefresh,
+    Tap,
+    Tournament,
+    Tutorial,
+    UpgradeHouse,
+    UpgradeFranchise,
+    VIP,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond the base popup.
+/// </summary>
+public class PopupNotificationsDeclined : PopupBase
+{
+}

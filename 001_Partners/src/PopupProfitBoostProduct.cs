@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// All behaviour comes from PopupProductPack; this subclass exists as its own popup type for
+/// PopupManager.
+/// </summary>
+public class PopupProfitBoostProduct : PopupProductPack
+{
+}
