@@ -783,8 +783,8 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
         // Every copy adds to the total count, and only gacha and shop copies also go to their own
         // counters; other sources affect the total alone.
         CurrentCount += delta;
-        if (source >= AdvisorSource.Gacha &&
-            source <= AdvisorSource.GachaPricey)
+        if (source >= AdvisorSource.GachaBronze &&
+            source <= AdvisorSource.GachaGold)
         {
             CurrentCountGacha += delta;
         }
@@ -806,8 +806,8 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
         int level_change = Level - old_level;
         if (level_change != 0)
         {
-            if (source >= AdvisorSource.Gacha &&
-                source <= AdvisorSource.GachaPricey)
+            if (source >= AdvisorSource.GachaBronze &&
+                source <= AdvisorSource.GachaGold)
             {
                 LevelGacha += level_change;
             }

@@ -703,7 +703,7 @@ public class AdvisorGacha
             return false;
         }
 
-        if (advisor.UnlockType != AdvisorUnlockType.Gems)
+        if (advisor.UnlockType != AdvisorUnlockType.Gacha)
         {
             return false;
         }

@@ -18,8 +18,8 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
     public static readonly Dictionary<LineageType, List<string>> SAVE_KEY_ACTIVE_ADVISORS = new Dictionary<LineageType, List<string>>()
     {
         { LineageType.Earth, new List<string>() { "AdvisorManager::ActiveAdvisorA0", "AdvisorManager::ActiveAdvisorA1", "AdvisorManager::ActiveAdvisorA2" }},
-        { LineageType.Medieval, new List<string>() { "AdvisorManager::ActiveAdvisorB0", "AdvisorManager::ActiveAdvisorB1", "AdvisorManager::ActiveAdvisorB2" }},
-        { LineageType.FarFuture, new List<string>() { "AdvisorManager::ActiveAdvisorC0", "AdvisorManager::ActiveAdvisorC1", "AdvisorManager::ActiveAdvisorC2" }}
+        { LineageType.Space, new List<string>() { "AdvisorManager::ActiveAdvisorB0", "AdvisorManager::ActiveAdvisorB1", "AdvisorManager::ActiveAdvisorB2" }},
+        { LineageType.Jungle, new List<string>() { "AdvisorManager::ActiveAdvisorC0", "AdvisorManager::ActiveAdvisorC1", "AdvisorManager::ActiveAdvisorC2" }}
     };
 
     /// <summary>
@@ -111,11 +111,11 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
         {
             case FestivalType.Easter:
             {
-                return is_gacha ? AdvisorUnlockType.GachaEaster : AdvisorUnlockType.ClearEaster;
+                return is_gacha ? AdvisorUnlockType.FestivalEasterGacha : AdvisorUnlockType.FestivalEaster;
             }
             case FestivalType.Summer:
             {
-                return is_gacha ? AdvisorUnlockType.GachaSummer : AdvisorUnlockType.ClearSummer;
+                return is_gacha ? AdvisorUnlockType.FestivalSummerGacha : AdvisorUnlockType.FestivalSummer;
             }
             default:
             {
@@ -571,7 +571,7 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
             // The slot is emptied before on_deactivate runs, so anything that inspects the slots
             // during the callback already sees it empty.
             s_active_advisors[lineage_type][slot] = null;
-            prev_advisor.on_deactivate(save: true);
+            prev_advisor.on_deactivate(update_times: true);
         }
         if (advisor != null)
         {
@@ -606,7 +606,7 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
                 candidates.Add(advisor);
             }
         }
-        SortingHelper.sort(candidates, SortType.Weight, descending: true);
+        SortingHelper.sort(candidates, SortType.Weight, ascending: false);
         for (int i = 0; i < SLOT_COUNT && candidates.Count > 0; ++i)
         {
             var advisor = candidates.pop();
@@ -698,7 +698,7 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
         for (int i = 0; i < m_advisor_definitions.Count; ++i)
         {
             var advisor_definition = m_advisor_definitions[i];
-            SortingHelper.sort(advisor_definition.Advisors, sort_type, descending: true);
+            SortingHelper.sort(advisor_definition.Advisors, sort_type, ascending: false);
         }
     }
 
@@ -710,7 +710,7 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
             var advisor_definition = m_advisor_definitions[i];
             advisor_definition.Advisors.Sort((x, y) =>
             {
-                return AdvisorBase.compare(x, y, AdvisorSortType.Rarity, PerkType.Invalid, descending: true);
+                return AdvisorBase.compare(x, y, AdvisorSortType.Rarity, PerkType.Invalid, ascending: false);
             });
         }
     }

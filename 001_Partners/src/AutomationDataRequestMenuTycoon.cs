@@ -47,7 +47,7 @@ public class AutomationDataRequestMenuTycoon : AutomationDataRequestMenu
         };
         Dictionary<string, object> result = new Dictionary<string, object>(){
             {"Settings", settings_data},
-            {"TapjoyConnectivity", Tapjoy.IsConnected},
+            {"TapjoyConnectivity", TapjoyUnity.Tapjoy.IsConnected},
             {"GoogleConnected", GCGooglePlayGamesManager.Instance.IsLoggedIn},
             {"NetworkConnectivity", NetworkStateManager.isConnected},
         };

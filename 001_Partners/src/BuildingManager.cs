@@ -872,9 +872,9 @@ public class BuildingManager : MonoBehaviourSingleton<BuildingManager> {
 			m_save_key_previous_tick_balance = string.Format(SAVE_KEY_PREVIOUS_TICK_BALANCE, EnumCache.LINEAGE_TYPE[lineage_type]);
 			m_save_key_previous_tick_income_per_second = string.Format(SAVE_KEY_PREVIOUS_TICK_INCOME_PER_SECOND, EnumCache.LINEAGE_TYPE[lineage_type]);
 
-			// Older saves held the Medieval values under keys with no lineage tag; these are
+			// Older saves held the Earth values under keys with no lineage tag; these are
 			// copied across.
-			if (lineage_type == LineageType.Medieval) {
+			if (lineage_type == LineageType.Earth) {
 				SaveSystem.patch_double("BuildingManager::MaxIncomePerSecond", m_save_key_max_income_per_second, SavePatchType.CopyOld);
 				SaveSystem.patch_double("BuildingManager::MaxIncomePerSecondNoTimedBonus", m_save_key_max_income_per_second_no_timed_bonus, SavePatchType.CopyOld);
 				SaveSystem.patch_double("BuildingManager::PreviousSessionBalance", m_save_key_previous_tick_balance, SavePatchType.CopyOld);

@@ -21,6 +21,7 @@ public static class EnumList
 
     public static readonly InterstitialPlacement[] INTERSTITIAL_PLACEMENT = new InterstitialPlacement[]
     {
+		InterstitialPlacement.None,
 		InterstitialPlacement.AdvisorSwap,
 		InterstitialPlacement.BuyHouse,
 		InterstitialPlacement.Debug,

@@ -1561,7 +1561,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		Dictionary<string, string> data = new Dictionary<string, string>();
 		data[DATA_KEY_NAME] = identifier;
 
-		if (popup.ShowSource != UIShowSource.Invalid)
+		if (popup.ShowSource != UIShowSource.Untracked)
 		{
 			data[DATA_KEY_SOURCE] = UI_SHOW_SOURCE[popup.ShowSource];
 		}
@@ -1648,7 +1648,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		data[DATA_KEY_NAME] = identifier;
 		data[DATA_KEY_TIME] = seconds_visible.ToString();
 
-		if (popup.ShowSource != UIShowSource.Invalid)
+		if (popup.ShowSource != UIShowSource.Untracked)
 		{
 			data[DATA_KEY_SOURCE] = UI_SHOW_SOURCE[popup.ShowSource];
 		}
@@ -1712,7 +1712,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		Dictionary<string, string> data = new Dictionary<string, string>();
 		data[DATA_KEY_NAME] = identifier;
 
-		if (screen.ShowSource != UIShowSource.Invalid)
+		if (screen.ShowSource != UIShowSource.Untracked)
 		{
 			data[DATA_KEY_SOURCE] = UI_SHOW_SOURCE[screen.ShowSource];
 		}
@@ -1760,7 +1760,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		data[DATA_KEY_NAME] = identifier;
 		data[DATA_KEY_TIME] = seconds_visible.ToString();
 
-		if (screen.ShowSource != UIShowSource.Invalid)
+		if (screen.ShowSource != UIShowSource.Untracked)
 		{
 			data[DATA_KEY_SOURCE] = UI_SHOW_SOURCE[screen.ShowSource];
 		}
@@ -1945,7 +1945,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 	/// @param source Activation source.
 	private static void on_perk_activated_listener(PerkPrestige perk, PerkPrestige.ActivateSource source)
 	{
-		if (source != PerkPrestige.ActivateSource.Button)
+		if (source != PerkPrestige.ActivateSource.Buy)
 		{
 			return;
 		}
@@ -2475,7 +2475,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		Dictionary<string, string> data = new Dictionary<string, string>();
 		data[DATA_KEY_NAME] = EnumCache.PUSH_NOTIFICATION_TYPE[push_notification_type];
 
-		if (push_notification_type == PushNotificationType.VentureGirl)
+		if (push_notification_type == PushNotificationType.ChurnIncentivized)
 		{
 			data[DATA_KEY_REWARD_TYPE] = EnumCache.PLAYER_RESOURCE_TYPE[PlayerResourceType.CurrencyPremium];
 		}
@@ -2489,7 +2489,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 	/// @param placement_id Placement alias that was requested from ts.
 	private static void on_incentivized_dismissed_listener(string placement_alias, string placement_id)
 	{
-		if (IncentivizeManager.LastWebRedirectDestination != WebRedirectDestination.Video)
+		if (IncentivizeManager.LastWebRedirectDestination != WebRedirectDestination.VideoProvider)
 		{
 			return;
 		}

@@ -10,6 +10,7 @@ public abstract class GameNotificationBase : MonoBehaviour
     const string ICON_NAME = "t2r";
     protected const string SAVE_KEY_NOTIFICATION_PREFIX = "GameNotification";
     protected const double SECONDS_DELAY = 30;
+    protected const double SECONDS_THIRTY = SECONDS_DELAY;
 
     [SerializeField] int m_priority;
     [SerializeField] string m_ticker_key;

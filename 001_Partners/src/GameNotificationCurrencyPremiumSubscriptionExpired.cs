@@ -6,6 +6,8 @@ using System;
 /// </summary>
 public class GameNotificationCurrencyPremiumSubscriptionExpired : GameNotificationBase
 {
+    private const double SECONDS_THIRTY_MINUTES = 1800;
+
     public override string AlertTypeId
     {
         get { return EnumCache.NOTIFICATION_TYPE[NotificationType.CurrencyPremiumSubscriptionReady]; }

@@ -5,6 +5,8 @@ using System;
 /// </summary>
 public class GameNotificationCurrencyPremiumSubscriptionExpiringA : GameNotificationBase
 {
+    private const double SECONDS_TWO_HOURS = 7200;
+
     public override string AlertTypeId
     {
         get { return EnumCache.NOTIFICATION_TYPE[NotificationType.CurrencyPremiumSubscriptionReady]; }

@@ -14,7 +14,7 @@ public class GameNotificationLeftWithoutHouse : GameNotificationImmediate
                 return false;
             }
 
-            return BuildingManager.get_affordable_house(KingdomManager.ActiveLineage, require_compatiblity: true) != null;
+            return BuildingManager.get_affordable_house(KingdomManager.ActiveLineage, include_first_franchise: true) != null;
         }
     }
 }

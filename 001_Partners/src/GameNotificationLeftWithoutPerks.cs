@@ -71,7 +71,7 @@ public class GameNotificationLeftWithoutPerks : GameNotificationImmediate
             return false;
         }
 
-        PlayerResourceChangeData requirement = perk.get_requirement(with_prestige: true);
+        PlayerResourceChangeData requirement = perk.get_requirement(apply_coefficients: true);
         if (requirement.PlayerResourceType != KingdomManager.CURRENCY_PRESTIGE[m_lineage_type])
         {
             return false;

@@ -48,7 +48,7 @@ public class InternalInterstitialAdvisorProductAvailable : InternalInterstitialP
 
 		// Walks the enum range from tier one to tier three, so the enum order must keep these
 		// variants contiguous.
-		for (int i = (int)ProductShop.Variant.AdvisorTierOneA; i <= (int)ProductShop.Variant.AdvisorTierThreeA; i++)
+		for (int i = (int)ProductShop.Variant.AdvisorOne; i <= (int)ProductShop.Variant.AdvisorThree; i++)
 		{
 			AdvisorBase a = ProductManager.get_advisor((ProductShop.Variant)i);
 			if (a == null || a.IsMaxLevel)

@@ -37,5 +37,6 @@ public enum InterstitialPlacement
 	/// <summary>
 	/// Add new placements after this last entry, so that existing values do not shift.
 	/// </summary>
-	ToastLuckyEvent					/// Toast lucky event - placement for toast.
+	ToastLuckyEvent,					/// Toast lucky event - placement for toast.
+	None							/// None - no placement; its alias is the default one.
 }

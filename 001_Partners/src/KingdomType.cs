@@ -31,6 +31,7 @@ public enum KingdomType
 	Bananalot,		/// Banana lot kingdom type.
 	Gorillondon,	/// Gorillondon kingdom type.
 	Chimpopolis,	/// Chimpopolis kingdom type.
+	COUNT_DEVELOPMENT_ONLY,	/// Count of the real kingdoms above; not a kingdom.
 	
 	// Temp prestige kingdoms.
 	RocketToSpace = 101,		/// Rocket to space kingdom type.

@@ -463,8 +463,8 @@ public class LuckyEventManager : MonoBehaviourSingleton<LuckyEventManager>
     #region Unity
     public override void editor_validate()
     {
-        System.Array.ForEach(m_lucky_event_effects_default, x => x.editor_setup());
-        System.Array.ForEach(m_lucky_event_effects_non_converter, x => x.editor_setup());
+        System.Array.ForEach(m_lucky_event_effects_default, x => x.setup());
+        System.Array.ForEach(m_lucky_event_effects_non_converter, x => x.setup());
     }
     #endregion
 
@@ -552,7 +552,7 @@ public class LuckyEventManager : MonoBehaviourSingleton<LuckyEventManager>
 
 
         // Doubling type depends on whether doubling is available or incentivized is available.
-        LuckyEventDoubling doubling_type = (IsDoublingAvailable ? LuckyEventDoubling.Crystal : (IsIncentAvailable ? LuckyEventDoubling.Incent : LuckyEventDoubling.None));
+        LuckyEventDoubling doubling_type = (IsDoublingAvailable ? LuckyEventDoubling.CurrencyPremium : (IsIncentAvailable ? LuckyEventDoubling.IncentVideo : LuckyEventDoubling.None));
 
         // FIRST EARTH EVENTS.
         // If earth, there is an order, and event count is within it.

@@ -13,6 +13,7 @@ public class Main : MonoBehaviourSingleton<Main> {
     public const int MINUTES_IN_DAY = 60 * 24;
     public const int SECONDS_IN_HOUR = 60 * 60;
     public const int SECONDS_IN_DAY = SECONDS_IN_HOUR * 24;
+    public const int SECONDS_PER_DAY = SECONDS_IN_DAY;
     public const int SECONDS_IN_WEEK = SECONDS_IN_DAY * 7;
     public const int SECONDS_IN_YEAR = SECONDS_IN_DAY * 365;
     #endregion

@@ -138,13 +138,13 @@ public class PerkManager : MonoBehaviourSingleton<PerkManager>
             }
 
             // An active perk's cost is added too; only reaching an inactive perk ends the walk.
-            cost += perk.get_cost(with_prestige: true).Amount;
+            cost += perk.get_cost(apply_coefficients: true).Amount;
             if (perk.IsActive)
             {
                 continue;
             }
 
-            PlayerResourceChangeData perk_requirement = perk.get_requirement(with_prestige: true);
+            PlayerResourceChangeData perk_requirement = perk.get_requirement(apply_coefficients: true);
             if (currency_prestige < perk_requirement.Amount)
             {
                 cost += perk_requirement.Amount;
@@ -227,7 +227,7 @@ public class PerkManager : MonoBehaviourSingleton<PerkManager>
             s_lineage_perks_cost_sorted[lineage_type] = new List<PerkPrestige>(perk.Perks);
 
             SortingHelper.sort(s_lineage_perks[lineage_type], SortType.Weight);
-            s_lineage_perks_cost_sorted[lineage_type].Sort((x, y) => x.get_cost(with_prestige: false).Amount.CompareTo(y.get_cost(with_prestige: false).Amount));
+            s_lineage_perks_cost_sorted[lineage_type].Sort((x, y) => x.get_cost(apply_coefficients: false).Amount.CompareTo(y.get_cost(apply_coefficients: false).Amount));
         }
     }
 

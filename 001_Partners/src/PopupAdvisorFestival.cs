@@ -16,7 +16,7 @@ public class PopupAdvisorFestival : PopupScrollable
             return new ISortable[0];
 
         // Lists advisors unlocked by the active festival, sorted by rarity.
-        AdvisorUnlockType unlock_type = AdvisorManager.get_unlock_type(FestivalManager.ActiveFestival);
+        AdvisorUnlockType unlock_type = AdvisorManager.get_unlock_type(FestivalManager.ActiveFestival, true);
 
         // get festival advisors
         System.Collections.Generic.List<AdvisorBase> list = AdvisorManager.Advisors.FindAll(x => x.UnlockType == unlock_type);

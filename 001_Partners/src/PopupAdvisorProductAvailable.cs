@@ -69,7 +69,7 @@ public class PopupAdvisorProductAvailable : PopupBase
 		// Store current and next level perk values to calculate the deltas
 		calculate_perks();
 
-		double passive = Advisor.get_total_value(PerkType.AdvisorPassiveBonus);
+		double passive = Advisor.get_total_value(PerkType.AdvisorPassiveBonus, KingdomManager.ActiveLineage);
 		// Passive bonus as a percentage at the current and next level; the delta label shows their
 		// difference.
 		double passive_current = (AdvisorManager.get_level_bonus(Advisor.Level) + passive) * 100;

@@ -50,7 +50,7 @@ public class PopupCloudSaveRestore : PopupBase
     /// <!-- Event Handlers -->
     public void on_cloud_click()
     {
-        PopupManager.show<PopupCloudSaveRestoreConfirmation>(s_is_automatic ? CloudRestoreType.RestoreCloudAutomatic : CloudRestoreType.RestoreCloudManual);
+        PopupManager.show<PopupCloudSaveRestoreConfirmation>(s_is_automatic ? CloudRestoreType.RestoreCloudAuto : CloudRestoreType.RestoreCloudManual);
     }
 
     public void on_local_click()

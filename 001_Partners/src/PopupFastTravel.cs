@@ -71,6 +71,25 @@ public partial class PopupFastTravel : PopupBase {
     show_widget_unavailable_info(widget.transform, description, null);
   }
 
+  /// <summary>
+  /// The kingdom rows follow the map: the active lineage's kingdoms up to the one after the
+  /// furthest unlocked, whose house is still for sale. The rows past them are hidden.
+  /// </summary>
+  private void refresh_widgets() {
+    LineageType lineage_type = KingdomManager.ActiveLineage;
+    var kingdoms = KingdomManager.KingdomDefinitionsLineage[lineage_type];
+    int num_kingdoms = Mathf.Min(KingdomManager.get_max_kingdom_unlocked_index(lineage_type) + 2, kingdoms.Count);
+    for (int i = 0; i < m_widgets_kingdom.Length; ++i) {
+      m_widgets_kingdom[i].populate(i < num_kingdoms ? kingdoms[i] : null);
+    }
+    for (int i = 0; i < m_widgets_lineage.Length; ++i) {
+      m_widgets_lineage[i].refresh();
+    }
+    UIHelper.set_value(m_label_active_lineage, StringDefinitions.DISPLAY_NAMES_LINEAGE[lineage_type]);
+    m_grid_kingdom_widgets.Reposition();
+    m_grid_lineage_widgets.Reposition();
+  }
+
   #region PopupBase inherited
   protected override void on_show_start() {
     base.on_show_start();

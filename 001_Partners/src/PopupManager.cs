@@ -65,7 +65,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
     /// Advisor rewards open the reveal pop-up only when claim() succeeds. Player resource rewards
     /// open PopupReward. Any other reward type does nothing here.
     /// </summary>
-    public static void handle_reward(RewardBase reward, bool show_animation, UIShowSource source)
+    public static void handle_reward(RewardBase reward, bool show_animation = false, UIShowSource source = UIShowSource.Untracked)
     {
         if (reward == null)
         {
@@ -627,7 +627,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
         // on top of the correct stack.
         if (popup_confirmation != null && 
             popup_confirmation.DismissOnConfirm &&
-            popup_confirmation.DescisionState == DescisionState.Confirmed)
+            popup_confirmation.DescisionState == PopupConfirmation.State.Confirmed)
         {
             popup_confirmation.invoke_confirm_callback();
         }

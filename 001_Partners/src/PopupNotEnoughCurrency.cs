@@ -332,7 +332,7 @@ public class PopupNotEnoughCurrency : PopupBase
 						 StringDefinitions.build_string(currency_soft, PlayerResourceManager.get_amount(currency_soft), 0, 2),
 						 StringDefinitions.double_to_string(cost, digits_max: 2));
 		UIHelper.set_value(m_label_price, cost);
-		PriceStatus			= PlayerResourceManager.has_amount(m_exchange_price) ? PriceStatus.Buyable : PriceStatus.NotBuyable;
+		PriceStatus			= PlayerResourceManager.has_amount(m_exchange_price) ? PriceStatus.Affordable : PriceStatus.NotAffordable;
 	}
 
 	void on_flyoffs_complete()

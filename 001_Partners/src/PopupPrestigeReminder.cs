@@ -40,7 +40,7 @@ public class PopupPrestigeReminder : PopupConfirmation
     {
         // Only a Confirm decision opens the prestige confirmation; any other decision closes the
         // popup without further action.
-        if (DescisionState != DescisionState.Confirm) return;
+        if (DescisionState != State.Confirmed) return;
 
 		PopupManager.show<PopupPrestigeConfirmation>();
     }

@@ -15,7 +15,7 @@ public class PopupPrestigeWarning : PopupConfirmation
 
     public override void invoke_confirm_callback()
     {
-        if (DescisionState != DescisionState.Confirm) return;
+        if (DescisionState != State.Confirmed) return;
 
 		PopupManager.show<PopupPrestigeConfirmation>();
     }

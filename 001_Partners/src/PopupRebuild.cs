@@ -54,7 +54,7 @@ public class PopupRebuild : PopupBase
     public void on_purchase_click()
     {
         // free
-        if (PlayerResourceManager.has_amount(PlayerResourceType.TokenPrestige))
+        if (PlayerResourceManager.has_amount(PlayerResourceType.TokenPrestige, 1d))
         {
             on_confirm();
         }

@@ -13,7 +13,7 @@ public class PopupTournamentPrestige : PopupConfirmation
 
     public override void invoke_confirm_callback()
     {
-        if (DescisionState != DescisionState.Confirm) return;
+        if (DescisionState != State.Confirmed) return;
 
 		// The confirmation is tagged with the tournament source, unlike the generic prestige
 		// warning.

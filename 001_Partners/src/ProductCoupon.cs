@@ -274,7 +274,7 @@ public static class ProductCoupon {
     static void on_advisor_count_changed_listener(AdvisorBase advisor, bool is_new_level, bool is_new_unlock, AdvisorSource source) {
         // Only recruit sources in the enum range from Gacha to GoldEmpire count; the check depends
         // on the enum order.
-        if(source < AdvisorSource.Gacha || source > AdvisorSource.GoldEmpire) {
+        if(source < AdvisorSource.GachaBronze || source > AdvisorSource.GoldEmpire) {
             return;
         }
 

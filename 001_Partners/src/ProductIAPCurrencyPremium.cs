@@ -194,6 +194,7 @@ public class ProductIAPCurrencyPremium : ProductIAP
 	}
 
 	private const string OFFER_KEY = "CurrencyPremium";
+	public static readonly int NUM_VARIANTS = Enum.GetValues(typeof(Variant)).Length - 1; // all but Invalid
 
 	[SerializeField]
 	private LineageType m_lineage_type = LineageType.Invalid;

@@ -933,7 +933,7 @@ public class ProductManager : MonoBehaviourSingleton<ProductManager>
             ProductBase[] array = pair.Value;
             for (int i = 0; i < array.Length; i++)
             {
-                array[i].debug_reset();
+                array[i].debug_reset_purchase_history();
             }
         }
 

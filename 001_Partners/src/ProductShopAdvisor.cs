@@ -82,8 +82,8 @@ public class ProductShopAdvisor : ProductShop
 		}
 		// Lineage-bound variants keep the advisor chosen by the product manager, so an explicit
 		// advisor is ignored for them.
-		if(ProductVariant >= Variant.AdvisorLineageOne &&
-		   ProductVariant <= Variant.AdvisorLineageSix)
+		if(ProductVariant >= Variant.AdvisorOne &&
+		   ProductVariant <= Variant.AdvisorSix)
 		{
 			return;
 		}

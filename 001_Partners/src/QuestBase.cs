@@ -59,9 +59,9 @@ public abstract class QuestBase : MonoBehaviour, IWeightedObject
             if (LineageType != LineageType.Invalid &&
                 KingdomManager.get_max_kingdom_unlocked(LineageType) == KingdomType.Invalid) { return 0; }
 
-            if (QuestType == QuestType.BuyPerksA && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeA) == 0) { return 0; }
-            if (QuestType == QuestType.BuyPerksB && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeB) == 0) { return 0; }
-            if (QuestType == QuestType.BuyPerksC && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeC) == 0) { return 0; }
+            if (QuestType == QuestType.BuyPerksA && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeA, false) == 0) { return 0; }
+            if (QuestType == QuestType.BuyPerksB && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeB, false) == 0) { return 0; }
+            if (QuestType == QuestType.BuyPerksC && PerkManager.get_num_perks(PlayerResourceType.CurrencyPrestigeC, false) == 0) { return 0; }
 
             if (QuestType == QuestType.AcquireTapIncomeA && BuildingManager.get_income_per_second(LineageType.Earth) == 0) { return 0; }
             if (QuestType == QuestType.AcquireTapIncomeB && BuildingManager.get_income_per_second(LineageType.Space) == 0) { return 0; }

@@ -212,7 +212,7 @@ public class RewardManager : MonoBehaviourSingleton<RewardManager>
 		{
 			// If player only has the first earth kingdom, then give them normal soft currency
 			if (player_resource_type == PlayerResourceType.TokenProfitBoost &&
-				KingdomManager.get_max_kingdom_unlocked(LineageType.Earth) == KingdomType.A)
+				KingdomManager.get_max_kingdom_unlocked(LineageType.Earth) == KingdomType.DustValley)
 			{
 				player_resource_type = PlayerResourceType.CurrencySoftA;	
 			}

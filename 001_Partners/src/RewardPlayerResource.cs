@@ -10,7 +10,7 @@ public class RewardPlayerResource : RewardBase
 	/// Min and max are both set to amount, so build uses exactly that amount before scaling and
 	/// perks.
 	/// </summary>
-	public RewardPlayerResource(PlayerResourceType player_resource_type, double amount, RewardSouce source, TierType tier_type, bool has_bonus_currency_festival = false)
+	public RewardPlayerResource(PlayerResourceType player_resource_type, double amount, RewardSouce source, TierType tier_type = TierType.Bronze, bool has_bonus_currency_festival = false)
 	{
 		m_player_resource_type	= player_resource_type; 
 		m_min_value				=

@@ -390,7 +390,7 @@ public class ScreenAdvisorGachaSpin : ScreenScrollable
     {
         m_state.SpinAgain = spin_again;
         // The price status is taken at the moment of choice, before any purchase is made.
-        m_state.PriceStatus = PlayerResourceManager.has_amount(m_product.Price) ? PriceStatus.InBudget : PriceStatus.OutOfBudget;
+        m_state.PriceStatus = PlayerResourceManager.has_amount(m_product.Price) ? PriceStatus.Affordable : PriceStatus.NotAffordable;
         if (ScreenAdvisorGachaSpin.on_gacha_user_choice_event != null)
         {
             ScreenAdvisorGachaSpin.on_gacha_user_choice_event(m_state);

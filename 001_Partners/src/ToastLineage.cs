@@ -62,7 +62,7 @@ public class ToastLineage : ToastBase
 		//dismiss this toast if we have already purchased the next house
 		if (building.BuildingType == BuildingType.House)
 		{
-			dismiss(instant: true);
+			dismiss(reset_remaining_wait: true);
 		}
 	}
 	#endregion

@@ -44,7 +44,7 @@ public class ToastTournamentTimer : ToastBase {
 		if (lineage_available == LineageType.Invalid || TournamentManager.FeatureState == FeatureState.Invalid)
 			return;
 
-		if (TournamentManager.FeatureState == FeatureState.Disabled) {
+		if (TournamentManager.FeatureState == FeatureState.Preview) {
 			PopupManager.show<PopupTournamentState>(UIShowSource.ToastTournamentTimer);
 			return;
 		}

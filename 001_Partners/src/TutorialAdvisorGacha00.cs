@@ -77,7 +77,7 @@ public class TutorialAdvisorGacha00 : TutorialInteractionHighlight
 	unsubscribe_and_show()
 	{
 
-		if (TutorialManager.is_ui_busy(preventing_fast_travel: true))
+		if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
 		{
 			return;
 		}

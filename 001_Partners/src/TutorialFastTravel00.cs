@@ -25,10 +25,10 @@ public class TutorialFastTravel00 : TutorialBase
 	on_building_purchase_listener(BuildingBase building, BuildingBase.UpgradeInfo upgrade_info)
 	{
 
-		// Buying any franchise from CapitalistHillOttimo onward in enum order triggers a check;
+		// Buying any franchise from the one fast travel requires onward in enum order triggers a check;
 		// other buildings are ignored.
 		if ( (building.BuildingType                           != BuildingType.Franchise                 ) ||
-		     ((building as BuildingFranchise).FranchiseType   <  FranchiseType.CapitalistHillOttimo) )
+		     ((building as BuildingFranchise).FranchiseType   <  PopupFastTravel.REQUIRED_FRANCHISE) )
 		{
 			return;
 		}
@@ -51,7 +51,7 @@ public class TutorialFastTravel00 : TutorialBase
 	unsubscribe_and_show()
 	{
 
-		if (TutorialManager.is_ui_busy(preventing_fast_travel: true))
+		if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
 		{
 			return;
 		}

@@ -123,14 +123,14 @@ public class TutorialFestival00 : TutorialInteractionHighlight
 	unsubscribe_and_show()
 	{
 
-		// The hint proceeds only in the Active or Unavailable state; any other state waits.
+		// The hint proceeds only in the Active or Concluding state; any other state waits.
 		if ((FestivalManager.FeatureState != FeatureState.Active) &&
-		    (FestivalManager.FeatureState != FeatureState.Unavailable))
+		    (FestivalManager.FeatureState != FeatureState.Concluding))
 		{
 			return;
 		}
 
-		if (TutorialManager.is_ui_busy(preventing_fast_travel: true))
+		if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
 		{
 			return;
 		}

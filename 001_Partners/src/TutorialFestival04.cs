@@ -77,10 +77,10 @@ public class TutorialFestival04 : TutorialInteractionHighlight
     {
         // Only an active or about-to-end festival shows this step; otherwise both listeners stay
         // subscribed and retry later.
-        if (FestivalManager.FeatureState != FeatureState.Active && FestivalManager.FeatureState != FeatureState.AboutToEnd)
+        if (FestivalManager.FeatureState != FeatureState.Active && FestivalManager.FeatureState != FeatureState.Concluding)
             return;
 
-        if (TutorialManager.is_ui_busy(must_be_full: true))
+        if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
             return;
 
         // The map must be the active screen and the reward toast visible, or the highlight would

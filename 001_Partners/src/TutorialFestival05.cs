@@ -87,7 +87,7 @@ public class TutorialFestival05 : TutorialInteractionHighlight
         if (FestivalManager.NumUnclaimedRewards == 0)
             return;
 
-        if (TutorialManager.is_ui_busy(must_be_full: true))
+        if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
             return;
 
         FestivalObjective[] objectives = FestivalManager.get_objectives();

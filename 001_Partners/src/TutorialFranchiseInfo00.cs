@@ -32,7 +32,7 @@ public class TutorialFranchiseInfo00 : TutorialBase
     #region Helpers
     private static void unsubscribe_and_show()
     {
-        if (TutorialManager.is_ui_busy(must_be_full: true))
+        if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
             return;
 
         if (!ScreenManager.is_active<ScreenMap>())

@@ -52,7 +52,7 @@ public class TutorialFranchiseTapHold00 : TutorialBase
         if (!TutorialManager.has_completed<TutorialFranchise03>())
             return;
 
-        if (TutorialManager.is_ui_busy(must_be_full: true))
+        if (TutorialManager.is_ui_busy(include_multi_upgrade: true))
             return;
 
         if (!ScreenManager.is_active<ScreenMap>())

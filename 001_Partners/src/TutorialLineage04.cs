@@ -56,7 +56,7 @@ public class TutorialLineage04 : TutorialInteractionHighlight
 
 		// Returns null when no matching open socket exists, for example when it has already been
 		// bought.
-		Socket = TutorialManager.focus_on_socket<TutorialLineage04>(BuildingType.Franchise, KingdomManager.KINGDOMS[LineageType.Space].first(), closed: false);
+		Socket = TutorialManager.focus_on_socket<TutorialLineage04>(BuildingType.Franchise, KingdomManager.KINGDOMS[LineageType.Space].first(), is_purchased: false);
 
         if (Socket == null)
         {

@@ -76,7 +76,7 @@ public class TutorialLineageC02 : TutorialInteractionHighlight
 
 		// A null result means there is no open franchise socket, so the hint is skipped rather
 		// than kept waiting.
-		Socket = TutorialManager.focus_on_socket<TutorialLineageC02>(BuildingType.Franchise, KingdomManager.KINGDOMS[LineageType.Jungle].first(), closed: false);
+		Socket = TutorialManager.focus_on_socket<TutorialLineageC02>(BuildingType.Franchise, KingdomManager.KINGDOMS[LineageType.Jungle].first(), is_purchased: false);
 
         if (Socket == null)
         {

@@ -123,7 +123,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 	/// Returns null when the map is missing, shows another kingdom, has no building in the socket,
 	/// or the purchase state differs from is_purchased.
 	/// </summary>
-	public static WidgetMapSocket focus_on_socket<T>(BuildingType building_type, KingdomType kingdom_type, bool is_purchased = true) where T : TutorialBase
+	public static WidgetMapSocket focus_on_socket<T>(BuildingType building_type, KingdomType kingdom_type, bool is_purchased = true, bool require_visible_on_map = false) where T : TutorialBase
 	{
 		ScreenMap map = ScreenManager.get<ScreenMap>();
 		if (map == null || map.VisibleKingdomType != kingdom_type)
@@ -137,7 +137,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 			return null;
 		}
 
-		if (socket.Building.IsPurchased != is_purchased)
+		if (socket.Building.IsPurchased != is_purchased || (require_visible_on_map && !socket.IsOnScreen))
 		{
 			return null;
 		}
@@ -149,10 +149,10 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 			map.scroll_to_socket(socket.Building.KingdomType, on_complete);
 		}
 
-		// Only a purchased juice bar gets its info panel opened, and only when it is not already
+		// Only a purchased franchise gets its info panel opened, and only when it is not already
 		// expanded, so a repeat call does not toggle it closed.
 		if (socket.Building.IsPurchased &&
-			socket.Building.BuildingType == BuildingType.JUICE_BAR &&
+			socket.Building.BuildingType == BuildingType.Franchise &&
 			!socket.IsInfoExpanded)
 		{
 			socket.on_click();

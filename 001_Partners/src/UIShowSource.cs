@@ -105,4 +105,6 @@ public enum UIShowSource
     ToastTournamentTimer,
     WidgetMapBuildingInfoButtonPurchase,
     WidgetMapBuildingInfoButtonUpgrade,
+    WidgetMapBuildingInfoButtonPurchaseCurrencyPremium,
+    WidgetMapBuildingInfoButtonUpgradeCurrencyPremium,
 }

@@ -151,7 +151,7 @@ public class WidgetAdvisorReveal : MonoBehaviour
 
 	public void increment_passive_bonus()
 	{
-		double total_passive = m_advisor.get_total_value(PerkType.AdvisorPassiveBonus);
+		double total_passive = m_advisor.get_total_value(PerkType.AdvisorPassiveBonus, KingdomManager.ActiveLineage);
 
 		// Both values are shown as percentages. Example: level bonuses 0.10 and 0.15 with a perk
 		// total of 0.05 give 15% rising to 20%, shown as +5%.

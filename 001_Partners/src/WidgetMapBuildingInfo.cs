@@ -252,7 +252,7 @@ public class WidgetMapBuildingInfo : WidgetMapSocketInfo {
             BuildingBase.UpgradeInfo upgrade_info = m_building.get_upgrade_info();
             bool is_milestone = upgrade_info.IsMilestone;
             if(purchase(upgrade_info)) {
-				SoundManager.play_sound(is_milestone ? SoundType.UIMilestoneUpgrade : SoundType.UIUpgrade, 0f);
+				SoundManager.play_sound(is_milestone ? SoundType.UIBuildMilestone : SoundType.UIUpgrade, 0f);
                 if(on_single_upgrade_event != null) on_single_upgrade_event(m_building, upgrade_info);
             }
         }
@@ -726,7 +726,7 @@ public class WidgetMapBuildingInfo : WidgetMapSocketInfo {
             // Sound and the single-upgrade event fire only after the ramp has already failed once;
             // otherwise this branch ends the streak.
             if(purchase(upgrade_info) && !successful_purchase_streak) {
-				SoundManager.play_sound(is_milestone ? SoundType.UIMilestoneUpgrade : SoundType.UIUpgrade, 0f);
+				SoundManager.play_sound(is_milestone ? SoundType.UIBuildMilestone : SoundType.UIUpgrade, 0f);
 				if(on_single_upgrade_event != null) on_single_upgrade_event(m_building, upgrade_info);
 			} else {
 				on_multi_purchase_streak_end(false);

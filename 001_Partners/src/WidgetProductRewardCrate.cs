@@ -105,7 +105,7 @@ public class WidgetProductRewardCrate : WidgetProductBase
 			reward = RewardManager.get_reward(Product.TierType, RewardSouce.CrateKey, new List<PlayerResourceType>{PlayerResourceType.TokenQuest});
 		}
 
-		PopupManager.handle_reward(reward, purchase: true, show_source: ProductShowSource);
+		PopupManager.handle_reward(reward, show_animation: true, source: ProductShowSource);
 	}
 	#endregion
 }

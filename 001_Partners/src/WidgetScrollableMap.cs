@@ -234,7 +234,7 @@ public class WidgetScrollableMap : WidgetScrollable
 		if (m_widget_kingdom_info == null)
 		{
 			// Created lazily once and reused on later selections until a new kingdom is populated.
-			m_widget_kingdom_info = ResourceManager.create<WidgetMapKingdomInfo>(UIPrefabReferences.get_resrouce_id<WidgetMapKingdomInfo>(), m_kingdom_info_parent, instantiate_in_world_space: true);
+			m_widget_kingdom_info = ResourceManager.create<WidgetMapKingdomInfo>(UIPrefabReferences.get_resrouce_id<WidgetMapKingdomInfo>(), m_kingdom_info_parent, reset_transform: false);
 			m_widget_kingdom_info.populate(this, m_kingdom_info_anchor);
 		}
 

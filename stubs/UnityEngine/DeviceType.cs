@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: the kind of device.
+namespace UnityEngine
+{
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+}

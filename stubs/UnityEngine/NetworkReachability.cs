@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: how the device reaches the network.
+namespace UnityEngine
+{
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+}

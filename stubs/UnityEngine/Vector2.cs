@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: a 2D vector.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector2
+	{
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+		public float magnitude => (float)Math.Sqrt(x * x + y * y);
+
+		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+
+		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+
+		public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
+	}
+}

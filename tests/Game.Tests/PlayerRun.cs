@@ -1,0 +1,38 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+	/// <summary>Runs the game in the Player, as `dotnet run --project stubs/Player` does, in a process of its own
+	/// (the game keeps its state in statics, as on a device), with its own data folder.</summary>
+	public sealed class PlayerRun
+	{
+		public string DataFolder { get; } = Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
+		public string Output { get; private set; } = "";
+
+		public string play( params string[] commands )
+		{
+			ProcessStartInfo info = new ProcessStartInfo( "dotnet", Path.Combine( AppContext.BaseDirectory, "Player.dll" ) )
+			{
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+				WorkingDirectory = AppContext.BaseDirectory,
+			};
+			info.Environment["GAME_DATA_DIR"] = DataFolder;
+			using Process process = Process.Start( info );
+			process.StandardInput.Write( string.Join( "\n", commands ) + "\n" );
+			process.StandardInput.Close();
+			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Output = output + error.Result;
+			return Output;
+		}
+
+		/// <summary>The text the save file holds after a quit.</summary>
+		public string save_text()
+		{
+			return File.ReadAllText( Path.Combine( DataFolder, "persistent", "SaveSystem.json" ) );
+		}
+	}
+}
