@@ -28,7 +28,9 @@ public static class UIPrefabReferences
 	}
 
 	/// <summary>
-	/// Looks up the prefab of every tutorial type up front, so showing one later needs no search.
+	/// Looks up the prefab of every tutorial type up front, so showing one later needs no search,
+	/// and calls each tutorial's static register() (as TutorialManager.reset does) so it starts
+	/// listening for its trigger.
 	/// </summary>
 	public static void register_tutorials()
 	{
@@ -38,6 +40,11 @@ public static class UIPrefabReferences
 		foreach (Type type in tutorial_types)
 		{
 			get_resrouce_id(type);
+			System.Reflection.MethodInfo register = type.GetMethod("register", Type.EmptyTypes);
+			if (register != null && register.IsStatic)
+			{
+				register.Invoke(null, null);
+			}
 		}
 	}
 

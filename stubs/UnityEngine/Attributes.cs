@@ -20,33 +20,12 @@ namespace UnityEngine
 	public sealed class AddComponentMenu : Attribute
 	{
 		public AddComponentMenu(string menuName) { }
-		public AddComponentMenu(string menuName, int order) { }
 	}
 
-	public abstract class PropertyAttribute : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : PropertyAttribute
+	public sealed class RangeAttribute : Attribute
 	{
 		public readonly float min, max;
 		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
-	}
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class SpaceAttribute : PropertyAttribute
-	{
-		public SpaceAttribute() { }
-		public SpaceAttribute(float height) { }
 	}
 }

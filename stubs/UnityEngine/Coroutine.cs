@@ -51,7 +51,9 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_done;
-		public bool isDone { get { return m_done; } }
+		// As in Unity, an async load completes on a later frame, never within the call that starts it.
+		internal readonly int m_frame = Time.frameCount;
+		public bool isDone { get { return m_done && Time.frameCount > m_frame; } }
 		internal void finish() { m_done = true; }
 	}
 	public class ResourceRequest : AsyncOperation

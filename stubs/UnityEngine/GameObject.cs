@@ -77,7 +77,11 @@ namespace UnityEngine
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) yield return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type) { return live_components(type).FirstOrDefault(); }
+		public Component GetComponent(Type type)
+		{
+			foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
 		public T[] GetComponents<T>() { return live_components(typeof(T)).Cast<T>().ToArray(); }
 
 		internal IEnumerable<GameObject> self_and_descendants(bool include_inactive)
