@@ -234,9 +234,10 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 			SoundManager.play_sound(player_resource_type == PlayerResourceType.CurrencyPremium ? SoundType.CurrencyPremiumFlyoff : SoundType.CurrencyCashFlyoff, delay);
 		}
 
-		// The counter is held while the burst flies and counts up once it has landed.
+		// The counter is held while the burst flies and counts up once it has landed; a counter the
+		// owner already holds for the burst (ScreenPrestige) is released by the landing too.
 		WidgetPlayerResource paused_widget = pause_widget ? widget : null;
-		if (paused_widget != null)
+		if (paused_widget != null && !paused_widget.IsPaused)
 		{
 			paused_widget.pause();
 		}

@@ -411,6 +411,7 @@ public class ScreenManager : MonoBehaviourSingleton<ScreenManager>
 
     static IEnumerator request_coroutine<T>(bool is_preload) where T : ScreenBase
     {
+        yield return null;
         ResourceID resource_id = UIPrefabReferences.get_resrouce_id<T>();
         ResourceRequest request = ResourceManager.get_request(resource_id);
         if(request == null)

@@ -117,6 +117,29 @@ public class ScreenQuests : ScreenBase
 		m_progress_bar.fillAmount = 1 - (QuestManager.SecondsUntilQuestsExpire / 86400f);
 	}
 
+	public override void refresh() {
+		base.refresh();
+		if (m_widgets_quest == null)
+			return;
+
+		bool is_all_complete = true;
+		for (int i = 0; i < QuestManager.ActiveQuests.Length; ++i) {
+			if (m_widgets_quest[i].Quest != null) {
+				m_widgets_quest[i].refresh();
+			}
+			is_all_complete = is_all_complete && m_widgets_quest[i].IsComplete;
+		}
+
+		NGUITools.SetActive(m_display_quests_complete, is_all_complete);
+		NGUITools.SetActive(m_display_quests_incomplete, !is_all_complete);
+		NGUITools.SetActive(m_display_reward_collected, QuestManager.HasRewardBeenCollected);
+		NGUITools.SetActive(m_display_reward_uncollected, !QuestManager.HasRewardBeenCollected);
+		NGUITools.SetActive(m_display_refresh_available, QuestManager.NumRefreshesDaily < QuestManager.REFRESH_LIMIT);
+		NGUITools.SetActive(m_display_refresh_unavailable, QuestManager.NumRefreshesDaily >= QuestManager.REFRESH_LIMIT);
+		UIHelper.set_value(m_label_refresh_price, QuestManager.RefreshPrice.Amount);
+		m_grid_footer_buttons.Reposition();
+	}
+
 	private void populate_quests() {
 		for (int i = 0; i < QuestManager.ActiveQuests.Length; ++i) {
 			m_widgets_quest[i].populate(QuestManager.ActiveQuests[i]);

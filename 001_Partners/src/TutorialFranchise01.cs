@@ -61,7 +61,7 @@ public class TutorialFranchise01 : TutorialInteractionHighlight
         TutorialBase.on_tutorial_dismiss_event -= on_tutorial_dismiss_listener;
         // A null socket leaves the tutorial unshown, and the dismiss listener is already gone, so
         // it will not retry this session.
-        Socket = TutorialManager.focus_on_socket<TutorialFranchise01>(BuildingType.Franchise, KingdomType.DustValley);
+        Socket = TutorialManager.focus_on_socket<TutorialFranchise01>(BuildingType.Franchise, KingdomType.DustValley, false);
         if (Socket == null)
             return;
 

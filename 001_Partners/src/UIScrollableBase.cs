@@ -34,6 +34,7 @@ public class UIScrollableBase : MonoBehaviour
 	private bool m_is_input_available = true;
 	private bool m_is_dragging = false;
 	private int m_frame_moved = -1;
+	private bool m_is_stop_pending = false;
 
 	#endregion
 
@@ -75,6 +76,11 @@ public class UIScrollableBase : MonoBehaviour
 			m_grid = new GameObject("Grid").transform;
 			GameHelper.add_child_to_parent(m_grid, transform);
 		}
+
+		// The rows move with the scroll view only when it holds the grid; otherwise the grid itself scrolls.
+		Transform holder = m_grid;
+		while (holder != null && holder != m_scroll_view) { holder = holder.parent; }
+		if (holder == null) { m_scroll_view = null; }
 
 		// Rows placed under the grid in the prefab are the first ones reused.
 		Transform grid = GridTransform;
@@ -130,6 +136,8 @@ public class UIScrollableBase : MonoBehaviour
 		StopAllCoroutines();
 		set_offset(index * m_cell_height, true);
 		update_closest_widget();
+		// A jump reports OnStoppedMoving once the rows have settled, after the caller's own centring.
+		m_is_stop_pending = true;
 		return null;
 	}
 
@@ -187,6 +195,14 @@ public class UIScrollableBase : MonoBehaviour
 	#endregion
 
 	#region NGUI Messages
+
+	private void LateUpdate()
+	{
+		if (!m_is_stop_pending || IsMoving) { return; }
+
+		m_is_stop_pending = false;
+		on_stopped(null, true);
+	}
 
 	private void OnDragStart()
 	{

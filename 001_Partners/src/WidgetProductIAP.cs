@@ -154,6 +154,7 @@ public class WidgetProductIAP : WidgetProductBase
 
         // Clear out cached amount for IAP purchase
         PopupPurchaseSuccessful.PendingCurrencyPremium = 0;
+        PopupManager.show<PopupPurchaseFailed>();
     }
 
     private void on_purchase_initiated_listener(string sku)

@@ -347,7 +347,7 @@ public class WidgetScrollableMap : WidgetScrollable
 	private void on_player_prestige_complete_listener(bool reset, PlayerResourceChangeData currency_prestige_delta)
 	{
 		// Only a prestige that resets the kingdom changes which buildings the sockets show.
-		if (!reset)
+		if (!reset || m_kindom_definition == null)
 		{
 			return;
 		}

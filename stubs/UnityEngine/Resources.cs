@@ -119,7 +119,7 @@ namespace UnityEngine
 					var c = go.m_components.FirstOrDefault(x => x.GetType() == type && !listed.Contains(x)) ?? go.AddComponent(type);
 					listed.Add(c);
 					if (entry.TryGetProperty("enabled", out var en) && en.ValueKind == JsonValueKind.False && c is Behaviour b) b.enabled = false;
-					if (entry.TryGetProperty("fields", out var fields)) fills.Add(new KeyValuePair<Component, JsonElement>(c, fields));
+					fills.Add(new KeyValuePair<Component, JsonElement>(c, entry.TryGetProperty("fields", out var fields) ? fields : default(JsonElement)));
 				}
 			if (node.TryGetProperty("children", out var children))
 				foreach (var child in children.EnumerateArray()) build_node(child, go.m_transform, fills, path);
@@ -140,6 +140,7 @@ namespace UnityEngine
 
 		internal static void fill(object target, JsonElement fields, GameObject root, string path)
 		{
+			if (fields.ValueKind != JsonValueKind.Object) return;
 			foreach (var p in fields.EnumerateObject())
 			{
 				try
@@ -222,19 +223,35 @@ namespace UnityEngine
 		#endregion
 
 		#region Placeholders
-		/// <summary>Gives every empty serialized field of a UnityEngine.Object type a blank stand-in: the missing art.</summary>
+		/// <summary>Gives every empty serialized field of a UnityEngine.Object type a blank stand-in: the missing art;
+		/// and, as Unity's serializer does, an empty list, array or [Serializable] object to every other empty one.</summary>
 		static void add_placeholders(Component c)
 		{
 			for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (var f in t.GetFields(FIELDS))
 				{
 					var ft = f.FieldType;
-					if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || f.IsInitOnly || f.IsNotSerialized) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+					if (!typeof(Object).IsAssignableFrom(ft)) { fill_empty(c, f, 0); continue; }
+					if (ft.IsAbstract) continue;
 					if (f.GetValue(c) is Object current && current != null) continue;
 					if (typeof(ScriptableObject).IsAssignableFrom(ft) || ft == typeof(TextAsset) || ft == typeof(Object) || is_singleton(ft)) continue;
 					f.SetValue(c, make_placeholder(ft, f.Name, c.m_game_object));
 				}
+		}
+		static void fill_empty(object target, FieldInfo f, int depth)
+		{
+			var ft = f.FieldType;
+			if (depth > 6 || f.GetValue(target) != null || ft.IsValueType || ft == typeof(string) || ft.IsAbstract || ft.IsInterface || typeof(Delegate).IsAssignableFrom(ft)) return;
+			if (ft.IsArray) { f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); return; }
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(target, Activator.CreateInstance(ft)); return; }
+			if (!ft.IsSerializable || ft.IsGenericType) return;
+			var instance = create_instance(ft);
+			f.SetValue(target, instance);
+			for (var t = ft; t != null && t != typeof(object); t = t.BaseType)
+				foreach (var inner in t.GetFields(FIELDS))
+					if (!inner.IsInitOnly && !inner.IsNotSerialized && !typeof(Object).IsAssignableFrom(inner.FieldType) && (inner.IsPublic || inner.GetCustomAttribute<SerializeField>() != null))
+						fill_empty(instance, inner, depth + 1);
 		}
 		static bool is_singleton(Type t)
 		{

@@ -42,7 +42,7 @@ public static class AdSystem
 	public static void request_profile(string os)
 	{
 		Profile = os;
-		Debug.Log("AdSystem: profile " + os + " uses local placements only");
+		Debug.Log("AdSystem: profile '" + os + "': no ad server here, local placements only");
 	}
 
 	public static bool is_interstitial_active()
