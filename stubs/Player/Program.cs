@@ -84,22 +84,35 @@ public static class PlayerHost
 			return "no active " + target + " (" + live.Length + " active)";
 
 		MethodInfo info = type.GetMethods( BindingFlags.Instance | BindingFlags.Public ).FirstOrDefault( m => m.Name == method && m.GetParameters().Length == args.Length );
+		if ( info == null && args.Length == 0 && method.StartsWith( "On" ) )
+		{
+			// A tap that NGUI delivers as a message (OnClick, OnPress...) to the tapped object.
+			live[index].gameObject.SendMessage( method );
+			return "clicked " + target + " " + method;
+		}
+
 		if ( info == null )
 			return "no method " + method + " on " + parts[0];
+
+		// A press holds a touch down until its release, as a finger on the device does.
+		if ( method == "on_press" )
+			UICamera.hold_touch( true );
+		else if ( method == "on_release" || method == "on_drag_out" )
+			UICamera.hold_touch( false );
 
 		object[] values = info.GetParameters().Select( ( p, i ) => p.ParameterType.IsEnum ? Enum.Parse( p.ParameterType, args[i] ) : Convert.ChangeType( args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture ) ).ToArray();
 		info.Invoke( live[index], values );
 		return "clicked " + target + " " + method;
 	}
 
-	/// <summary>The active screens, popups, toasts and HUD, each with the texts of its shown labels.</summary>
+	/// <summary>The active screens, popups, toasts, tutorials and HUD, each with the texts of its shown labels.</summary>
 	public static string screen()
 	{
 		StringBuilder text = new StringBuilder();
-		foreach ( UIBase ui in EngineHost.FindAll<UIBase>() )
+		foreach ( MonoBehaviour ui in EngineHost.FindAll<MonoBehaviour>() )
 		{
 			string name = ui.GetType().Name;
-			if ( !ui.gameObject.activeInHierarchy || !(name.StartsWith( "Screen" ) || name.StartsWith( "Popup" ) || name.StartsWith( "Toast" ) || name.StartsWith( "HUD" )) )
+			if ( !(ui is UIBase || ui is ToastBase) || name == "Toaster" || !ui.gameObject.activeInHierarchy || !(name.StartsWith( "Screen" ) || name.StartsWith( "Popup" ) || name.StartsWith( "Toast" ) || name.StartsWith( "HUD" ) || name.StartsWith( "Tutorial" )) )
 				continue;
 
 			text.AppendLine( "[" + name + "]" );

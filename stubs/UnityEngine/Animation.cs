@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the legacy Animation component. It keeps each clip's state and
 // moves its time on every frame; nothing is drawn. Art may be missing, so a state is made for any
-// clip name asked for (its length is 0 when no clip of that name is on the component).
+// clip name asked for (its length is 0 when no clip of that name is on the component); a clip's events send their
+// messages to the object as its time passes them.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,7 +23,7 @@ namespace UnityEngine
 				if (name == null) return null;
 				AnimationState state;
 				if (!m_states.TryGetValue(name, out state))
-					m_states[name] = state = new AnimationState(m_animations.Append(m_clip).FirstOrDefault(c => c != null && c.name == name));
+					m_states[name] = state = new AnimationState(m_animations.Append(m_clip).FirstOrDefault(c => c != null && c.name == name), this);
 				return state;
 			}
 		}

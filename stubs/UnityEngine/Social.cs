@@ -4,6 +4,6 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		public static void ShowAchievementsUI() { }
+		public static void ShowAchievementsUI() { Debug.Log("Social: no achievements screen here"); }
 	}
 }

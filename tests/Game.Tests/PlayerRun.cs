@@ -20,12 +20,12 @@ namespace Game.Tests
 			};
 			info.Environment["GAME_DATA_DIR"] = DataFolder;
 			using Process process = Process.Start( info );
+			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+			System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
 			process.StandardInput.Write( string.Join( "\n", commands ) + "\n" );
 			process.StandardInput.Close();
-			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
-			string output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
-			Output = output + error.Result;
+			Output = output.Result + error.Result;
 			return Output;
 		}
 

@@ -69,7 +69,7 @@ public class UIToggle : UIWidgetContainer
 		}
 	}
 
-	void OnClick() { if (enabled) value = !value; }
+	public void OnClick() { if (enabled) value = !value; }
 }
 
 public class UIInput : MonoBehaviour

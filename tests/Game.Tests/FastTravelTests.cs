@@ -1,0 +1,53 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 9: kingdoms, lineages and fast travel, each from the start, after the first tutorials (Franchise00-03).</summary>
+	public class FastTravelTests
+	{
+		static readonly string[] TUTORIALS = { "wait 5", "click TutorialFranchise00 dismiss", "wait 1", "click TutorialFranchise01 on_socket_click", "wait 4", "click TutorialFranchise03 on_socket_click", "wait 1" };
+
+		[Fact]
+		public void fast_travel_lists_the_kingdoms_shown_on_the_map_of_the_lineage()
+		{
+			string output = new PlayerRun().play( "wait 5", "click HUDBottom on_fast_travel_click", "wait 1", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", output );
+			string popup = output.Substring( output.IndexOf( "[PopupFastTravel]" ) );
+			// Dust Valley is open, Moto City's house is for sale, nothing past it is listed yet.
+			Assert.Contains( "label_name: Dust Valley", popup );
+			Assert.Contains( "label_name: Moto City", popup );
+			Assert.DoesNotContain( "Capitalist Hill", popup );
+			Assert.Contains( "label_active_lineage: Earth", popup );
+		}
+
+		[Fact]
+		public void travel_to_an_unlocked_kingdom_shows_it_and_the_save_keeps_it()
+		{
+			PlayerRun run = new PlayerRun();
+			// Buy the other Dust Valley franchises as the cash comes in, then Moto City's house ($500,000).
+			string output = run.play( TUTORIALS.Concat( new[] {
+				"wait 700", "click WidgetMapBuildingInfo#1 on_for_sale_click", "wait 3000", "click WidgetMapBuildingInfo#2 on_for_sale_click",
+				"wait 16000", "click WidgetMapBuildingInfo#3 on_for_sale_click", "wait 60000", "click WidgetMapBuildingInfo#4 on_for_sale_click", "wait 5",
+				"click HUDBottom on_fast_travel_click", "wait 1", "click WidgetFastTravelKingdom#1 on_click", "wait 1", "screen", "quit" } ).ToArray() );
+			Assert.DoesNotContain( "Exception", output );
+			// The map's kingdom banner names where it stopped.
+			string map = output.Substring( output.LastIndexOf( "[ScreenMap]" ) );
+			Assert.Contains( "label_name: Moto City\n", map.Substring( 0, map.IndexOf( "[HUDBottom]" ) ).Replace( "\r", "" ) );
+			Assert.Contains( "\"KingdomManager::MaxKingdomUnlockedEarth\":1", run.save_text() );
+			Assert.Contains( "\"ScreenMap::SelectedKingdomEarth\":1", run.save_text() );
+		}
+
+		[Fact]
+		public void a_locked_lineage_or_kingdom_answers_with_its_unlock_price()
+		{
+			string output = new PlayerRun().play( "wait 5", "click HUDBottom on_fast_travel_click", "wait 1", "click WidgetFastTravelLineage#1 on_unavailable_click", "wait 0.5", "screen",
+				"click PopupFastTravel dismiss", "wait 1", "click WidgetMapBuildingInfo#4 on_unavailable_click", "wait 1", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", output );
+			// Space opens with the house of Rocket to Space (3e26); Moto City's house offers the missing cash for gems.
+			Assert.Contains( "label: Needs 300 Septillion", output );
+			Assert.Contains( "[PopupNotEnoughCurrency]", output );
+			Assert.Contains( "label_description: You have $75.", output );
+		}
+	}
+}
