@@ -13,10 +13,13 @@ namespace Game.Tests
 	{
 		static readonly string[] TUTORIALS = { "wait 5", "click TutorialFranchise00 dismiss", "wait 2", "click TutorialFranchise01 on_socket_click", "wait 10", "click TutorialFranchise03 on_socket_click", "wait 10" };
 
+		// The tap-hold hint, shown once the Firework Foundry can take 23 upgrades: tap it away, then hold the upgrade button.
+		static readonly string[] TAP_HOLD = { "click TutorialFranchiseTapHold00 dismiss", "wait 2", "click WidgetMapBuildingInfo#0 on_press", "wait 4", "click WidgetMapBuildingInfo#0 on_release", "wait 3" };
+
 		// The achievements hint (menu, then achievements), then the second and third franchises: the third one brings
 		// the first lucky event (LUCKY_EVENTS_INTRO_BUILDING) to the toast.
 		static readonly string[] FIRST_LUCKY_EVENT = TUTORIALS.Concat( new[] { "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_achievements_click", "wait 1", "click ScreenAchievements dismiss",
-			"wait 700", "click WidgetMapBuildingInfo#1 on_for_sale_click", "wait 3000", "click WidgetMapBuildingInfo#2 on_for_sale_click", "wait 5" } ).ToArray();
+			"wait 700", "click WidgetMapBuildingInfo#1 on_for_sale_click", "wait 3000", "click WidgetMapBuildingInfo#2 on_for_sale_click", "wait 5" } ).Concat( TAP_HOLD ).ToArray();
 
 		// The offers the game shows by itself now and then (internal interstitials), closed as a player would.
 		static readonly string[] CLOSE_OFFERS = new[] { "PopupProfitBoost", "PopupFacebookInfo", "PopupAdvisorProductLuckyEvent", "PopupRateUs", "PopupPrestigeReminder", "PopupLuckyEvent" }.Select( p => "click " + p + " dismiss" ).ToArray();
@@ -72,7 +75,7 @@ namespace Game.Tests
 		[Fact]
 		public void the_midas_tap_bought_from_its_toast_takes_its_gems_and_raises_the_tap_tier()
 		{
-			// 25 gems at the start, 5 + 15 + 5 from the franchise, lucky event and 50-taps achievements: the first tier's 50.
+			// 25 gems at the start, and at least 5 + 15 + 5 from the franchise, lucky event and 50-taps achievements: the first tier's 50.
 			var commands = FIRST_LUCKY_EVENT.Concat( new[] { "click ToastLuckyEvent on_click", "wait 1", "click PopupLuckyEvent on_accept_click", "wait 2" } ).ToList();
 			commands.AddRange( Enumerable.Repeat( "click WidgetMapSocket#0 on_click", 50 ) );
 			commands.AddRange( new[] { "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_achievements_click", "wait 1" } );
@@ -82,7 +85,8 @@ namespace Game.Tests
 			PlayerRun run = new PlayerRun();
 			string output = run.play( commands.ToArray() );
 			Assert.DoesNotContain( "Exception", output );
-			Assert.Equal( new double[] { 50, 0 }, gems( output ).Skip( gems( output ).Length - 2 ) );
+			double[] premium = gems( output );
+			Assert.Equal( premium[premium.Length - 2] - 50, premium[premium.Length - 1] );
 			Assert.Contains( "label_multiplier: x2 tap profits", output );		// MIDAS_TAP_TIERS "2 50|3 100|5 200"
 			Assert.Contains( "label_tier_new: Lvl 1", output );
 			Assert.Contains( "label_price: 100", output );						// the next tier's price
@@ -101,10 +105,9 @@ namespace Game.Tests
 
 			// Session 2: the gift pops up after the offline income; a second tap on collect gives nothing more. Then the
 			// daily reset (04:00 UTC) passes, the tap-hold hint is played, and the gift toast offers day 2.
-			string output = run.play( "wait 5", "click PopupOfflineIncome on_decline_click", "wait 3", "screen", "click PopupDailyGift on_collect_click", "click PopupDailyGift on_collect_click",
+			string output = run.play( new[] { "wait 5", "click PopupOfflineIncome on_decline_click", "wait 3", "screen", "click PopupDailyGift on_collect_click", "click PopupDailyGift on_collect_click",
 				"wait 5", "screen", "click PopupReward on_claim_click", "wait 3", "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_achievements_click", "wait 1", "click ScreenAchievements dismiss",
-				"wait 3", "screen", "wait 86400", "click TutorialFranchiseTapHold00 dismiss", "wait 2", "click WidgetMapBuildingInfo#0 on_press", "wait 4", "click WidgetMapBuildingInfo#0 on_release",
-				"wait 8", "click ToastDailyGift on_click", "wait 2", "screen", "click PopupDailyGift on_collect_click", "wait 5", "click PopupReward on_claim_click", "wait 3", "quit" );
+				"wait 3", "screen", "wait 86400" }.Concat( TAP_HOLD ).Concat( new[] { "wait 5", "click ToastDailyGift on_click", "wait 2", "screen", "click PopupDailyGift on_collect_click", "wait 5", "click PopupReward on_claim_click", "wait 3", "quit" } ).ToArray() );
 			Assert.DoesNotContain( "Exception", output );
 			Assert.Matches( @"\[PopupDailyGift\]\r?\n  label_day: Day 1\r?\n  current: Today", output );
 			int amount = int.Parse( Regex.Match( output, @"You got (\d+) Gems!" ).Groups[1].Value );	// DAILY_GIFT_FIRST_REWARDS: gems first

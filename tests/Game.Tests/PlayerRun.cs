@@ -10,6 +10,8 @@ namespace Game.Tests
 	{
 		public string DataFolder { get; } = Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
 		public string Output { get; private set; } = "";
+		/// <summary>Settings given to the Player through its environment (e.g. AB_OVERRIDES).</summary>
+		public System.Collections.Generic.Dictionary<string, string> Environment { get; } = new System.Collections.Generic.Dictionary<string, string>();
 
 		public string play( params string[] commands )
 		{
@@ -19,10 +21,20 @@ namespace Game.Tests
 				WorkingDirectory = AppContext.BaseDirectory,
 			};
 			info.Environment["GAME_DATA_DIR"] = DataFolder;
+			foreach ( var setting in Environment )
+				info.Environment[setting.Key] = setting.Value;
 			using Process process = Process.Start( info );
 			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
 			System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
-			process.StandardInput.Write( string.Join( "\n", commands ) + "\n" );
+			// "sleep <s>" lets real time pass before the next command (e.g. for a network answer).
+			foreach ( string command in commands )
+			{
+				process.StandardInput.Flush();
+				if ( command.StartsWith( "sleep " ) )
+					System.Threading.Thread.Sleep( (int) (double.Parse( command.Substring( 6 ), System.Globalization.CultureInfo.InvariantCulture ) * 1000) );
+				else
+					process.StandardInput.Write( command + "\n" );
+			}
 			process.StandardInput.Close();
 			process.WaitForExit();
 			Output = output.Result + error.Result;

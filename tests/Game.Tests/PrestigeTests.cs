@@ -8,8 +8,7 @@ namespace Game.Tests
 {
 	/// <summary>A first session played up to the prestige threshold: the first tutorials, the achievement hint
 	/// (menu, achievements), then buying and upgrading the Dust Valley and Moto City franchises while the
-	/// income comes in, until the soft currency earned is worth more than 10 Bizbots. Played once, then quit (the
-	/// commands stay under the 64 KB a pipe holds, as PlayerRun writes them all before it reads).</summary>
+	/// income comes in, until the soft currency earned is worth more than 10 Bizbots. Played once, then quit.</summary>
 	public sealed class PrestigeFixture
 	{
 		public PlayerRun Earned { get; } = new PlayerRun();
@@ -99,6 +98,62 @@ namespace Game.Tests
 			string save = run.save_text();
 			Assert.DoesNotContain( "NumlPrestiges", save );
 			Assert.Contains( "\"Building1Level\":1", save );
+		}
+
+		// A run after a prestige: buy the franchises again (tapping a lucky event's toast when one shows) while the income comes in.
+		static string[] run_again( params string[] before )
+		{
+			IEnumerable<string> upgrades = Enumerable.Range( 0, 8 ).Select( i => "click WidgetMapBuildingInfo#" + i + " on_for_sale_click" );
+			List<string> commands = new List<string>( before );
+			for ( int round = 0; round < 20; round++ )
+				commands.AddRange( upgrades.Concat( new[] { "click ToastLuckyEvent on_click", "wait 1", "click PopupLuckyEvent on_accept_click", "wait 120" } ) );
+			for ( int round = 0; round < 50; round++ )
+				commands.AddRange( upgrades.Concat( upgrades ).Append( "wait 1800" ) );
+			return commands.Append( "quit" ).ToArray();
+		}
+
+		// Gems as a player earns them: tapping the house, then claiming the achievements reached.
+		static string[] earn_gems()
+		{
+			return Enumerable.Repeat( "click WidgetMapSocket#0 on_click", 1400 ).Prepend( "wait 3" ).Concat( new[] { "wait 1", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2" } )
+				.Concat( Enumerable.Repeat( Enumerable.Range( 0, 7 ).Select( i => "click WidgetScrollableAchievement#" + i + " on_claim_click" ), 3 ).SelectMany( c => c ) )
+				.Concat( new[] { "click ScreenAchievements dismiss", "wait 2", "quit" } ).ToArray();
+		}
+
+		static readonly string[] PRESTIGE_AGAIN = { "wait 3", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_prestige_click", "wait 3",
+			"click ScreenPrestige on_prestige_click", "wait 2", "click PopupPrestigeWarning on_confirm_click", "wait 2", "click PopupPrestigeConfirmation on_reset_click", "wait 10" };
+
+		[Fact]
+		public void from_the_second_prestige_on_a_rebuild_for_gems_brings_the_buildings_back()
+		{
+			PlayerRun run = m_fixture.copy();
+			run.play( run_again( PRESTIGE.Append( "click ScreenPrestige dismiss" ).Append( "wait 2" ).ToArray() ) );
+			// A lucky event collected (its achievement pays 15 gems), then taps and achievements.
+			run.play( Enumerable.Repeat( Enumerable.Range( 0, 8 ).Select( i => "click WidgetMapBuildingInfo#" + i + " on_for_sale_click" )
+				.Concat( new[] { "click ToastLuckyEvent on_click", "wait 1", "click PopupLuckyEvent on_accept_click", "wait 300" } ), 20 ).SelectMany( c => c ).Append( "quit" ).ToArray() );
+			run.play( earn_gems() );
+			// The second prestige offers the rebuild; declined, it leads back to the prestige screen.
+			string second = run.play( run_again( PRESTIGE_AGAIN.Concat( new[] { "screen", "click PopupRebuild on_decline_click", "wait 3", "screen", "click ScreenPrestige dismiss", "wait 2" } ).ToArray() ) );
+			Assert.Contains( "[PopupRebuild]", second );
+			Assert.Contains( "[ScreenPrestige]", second.Substring( second.IndexOf( "PopupRebuild on_decline_click" ) ) );
+			run.play( earn_gems() );
+
+			// The third: the rebuild costs 100 gems; a few short, the game offers a video for the rest.
+			string output = run.play( PRESTIGE_AGAIN.Concat( new[] { "screen", "click PopupRebuild on_purchase_click", "wait 2", "click PopupNotEnoughCurrency on_watch_click", "wait 5",
+				"click PopupRebuild on_purchase_click", "wait 2", "click PopupNotEnoughCurrency on_claim_click", "wait 5", "click PopupRebuild on_purchase_click", "wait 2", "screen",
+				"click PopupConfirmationPremium on_confirm_click", "wait 3", "screen", "quit" } ).ToArray() );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "label_message_00: Rebuild your empire for 100 Gems?", output );
+			string rebuilt = output.Substring( output.IndexOf( "PopupConfirmationPremium on_confirm_click" ) );
+			Assert.Contains( "[ScreenPrestige]", rebuilt );
+			int gems_before = number( output, @"\[HUDTop\]\r?\n  Label: (\d+)" );
+			int gems_after = number( rebuilt, @"\[HUDTop\]\r?\n  Label: (\d+)" );
+			Assert.True( gems_after < 100 && gems_after + 100 >= gems_before, gems_before + " -> " + gems_after + " gems" );
+			Assert.DoesNotContain( "IncomePerSecond: $0/sec", rebuilt );
+
+			string again = run.play( "wait 3", "screen", "quit" );
+			Assert.DoesNotContain( "label_name: Payday Pawn\n  label_level: 0\n", again.Replace( "\r", "" ) );
+			Assert.Contains( "\"Statistics::NumlPrestiges\":3", run.save_text() );
 		}
 
 		[Fact]

@@ -88,9 +88,10 @@ namespace Game.Tests
 			string[] screens = output.Split( "[ScreenRewardCrates]" );
 			Assert.StartsWith( "\n  label_name: Reward Crate Bronze\n  label_name: Reward Crate Silver\n  label_name: Reward Crate Gold\n  label: 1\n", screens[1] );
 			// The tutorial's crate gives a bronze advisor token; the bought key's crate gives what it rolls.
-			Assert.Contains( "label: 0\n[PopupReward]\n  label_amount: 1\n  label_description: Bronze Advisor Tokens", output );
+			Assert.Contains( "[PopupReward]\n  label_amount: 1\n  label_description: Bronze Advisor Tokens", screens[2] );
 			Assert.Contains( "label_name: 1 Crate Key\n  label_price: 10", output );
-			Assert.Matches( "label: 0\n\\[Popup(Reward|AdvisorReveal)\\]", screens[3] );
+			Assert.StartsWith( "\n  label_name: Reward Crate Bronze\n  label_name: Reward Crate Silver\n  label_name: Reward Crate Gold\n  label: 0\n", screens[3] );
+			Assert.Matches( "\\[Popup(Reward|AdvisorReveal)\\]", screens[3] );
 			Assert.Contains( "\"ProductRewardCrateBronzeNumPurchases\":2", run.save_text() );
 		}
 
@@ -107,12 +108,15 @@ namespace Game.Tests
 				.. repeat( 26, "wait 600" ), "click WidgetMapBuildingInfo#6 on_for_sale_click", "wait 10", "click HUDTop on_menu_click", "wait 2",
 				"click ScreenMenu on_gold_empire_click", "wait 5", "click TutorialGoldEmpire02 dismiss", "wait 3",
 				.. repeat( 10, "click WidgetGoldEmpireFranchise#0 on_upgrade_click", "wait 1" ), "wait 3", "screen",
-				"click PopupGoldEmpirePaletteReveal dismiss", "wait 3", "click WidgetGoldEmpireFranchise#0 on_palette_click", "wait 2", "screen", "quit"] ) ).Replace( "\r", "" );
+				"click PopupGoldEmpirePaletteReveal dismiss", "wait 3", "click WidgetGoldEmpireFranchise#0 on_palette_click", "wait 2", "screen",
+				"click UIButton#9 OnClick", "wait 2", "quit"] ) ).Replace( "\r", "" );
 			Assert.DoesNotContain( "Exception", first );
 			Assert.Contains( "Business/Earned: 1 {Type: MotoCityStadium}", first );
 			Assert.Contains( "[PopupGoldEmpirePaletteReveal]\n  label_palette: New palette unlocked!", first );
 			Assert.Contains( "[PopupGoldEmpirePaletteSelect]\n  label_franchise_name: Firework Foundry", first );
 			Assert.Contains( "label_income_bonus: +500% profits\n  label_name: Firework Foundry\n  label_progress: 0/15", first );
+			// The palette popup's first button puts the default palette back on the franchise.
+			Assert.Contains( "\"Building1Palette\":0", run.save_text() );
 
 			string second = run.play( "wait 3", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_gold_empire_click", "wait 3", "screen", "quit" ).Replace( "\r", "" );
 			Assert.DoesNotContain( "Exception", second );

@@ -1,6 +1,7 @@
 // Stand-in for NGUI: Localization. The texts come from Assets/Resources/Localization.json,
 // { "English": { "KEY": "text", ... }, "French": { ... } }; the language is kept in PlayerPrefs.
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 
@@ -39,9 +40,9 @@ public static class Localization
 		{
 			if (value == language || !texts.ContainsKey(value ?? "")) return;
 			PlayerPrefs.SetString(PREFS_KEY, value);
-			// Every live localized widget re-reads its text, as NGUI's broadcast does.
-			foreach (UILocalize l in EngineHost.FindAll<UILocalize>())
-				if (l.gameObject.activeInHierarchy) l.SendMessage("OnLocalize");
+			// Every live object hears OnLocalize (labels re-read their text, managers re-localize), as NGUI's broadcast does.
+			foreach (GameObject go in EngineHost.FindAll<MonoBehaviour>().Select(c => c.gameObject).Distinct().ToList())
+				if (go.activeInHierarchy) go.SendMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

@@ -119,6 +119,8 @@ public class UIPopupList : UIWidgetContainer
 		{
 			if (m_value == value) return;
 			m_value = value;
+			// A change made while its own onChange runs raises no second one.
+			if (current == this) return;
 			UIPopupList previous = current;
 			current = this;
 			EventDelegate.Execute(onChange);

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SettingsFeedbackTests
+	{
+		static readonly string[] OPEN_SETTINGS = { "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_settings_click", "wait 1" };
+
+		/// <summary>Every settings toggle and the language list take effect and come back on the next start.</summary>
+		[Fact]
+		public void settings_take_effect_and_survive_a_restart()
+		{
+			PlayerRun run = new PlayerRun();
+			string first = run.play( [.. StartTests.FIRST_TUTORIALS, .. OPEN_SETTINGS, "click ScreenSettings on_music_click", "click ScreenSettings on_sfx_click",
+				"click ScreenSettings on_notifications_click", "click ScreenSettings on_number_format_click", "click ScreenSettings on_vibration_click",
+				"click UIPopupList set_value French", "wait 2", "screen", "quit"] );
+			Assert.DoesNotContain( "Exception", first );
+			Assert.Contains( "label_language: Français", first );
+			string save = run.save_text();
+			foreach ( string kept in new[] { "\"SoundManager::MuteMusic\":1", "\"SoundManager::MuteSFX\":1", "\"Main::Notifications\":1", "\"Main::Vibration\":0", "\"UIManager::NumberFormat\":1", "\"UIManager::Language03\":\"French\"" } )
+				Assert.Contains( kept, save );
+
+			string second = run.play( ["wait 5", .. OPEN_SETTINGS, "screen", "quit"] );
+			Assert.DoesNotContain( "Exception", second );
+			Assert.Contains( "label_language: Français", second );
+			Assert.Contains( "/s\n", second.Replace( "\r", "" ) );
+		}
+
+		/// <summary>The feedback mail: an empty message is refused; a written one goes through SmtpClient (TLS, as the game asks) to the host
+		/// and port the ABVariables hold, here a mail sink on this machine.</summary>
+		[Fact]
+		public void feedback_is_refused_when_empty_and_mailed_to_the_sink_when_written()
+		{
+			using X509Certificate2 certificate = make_certificate();
+			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
+			listener.Start();
+			Task<string> mail = Task.Run( () => receive_mail( listener, certificate ) );
+
+			PlayerRun run = new PlayerRun();
+			string folder = Directory.CreateDirectory( run.DataFolder ).FullName;
+			File.WriteAllText( Path.Combine( folder, "sink.pem" ), certificate.ExportCertificatePem() );
+			JsonObject overrides = JsonNode.Parse( File.ReadAllText( resources_file( "ABVariableOverrides.json" ) ) ).AsObject();
+			overrides["FEEDBACK_SENDER_HOST"] = "localhost";
+			overrides["FEEDBACK_SENDER_PORT"] = ((IPEndPoint) listener.LocalEndpoint).Port.ToString();
+			File.WriteAllText( Path.Combine( folder, "ab.json" ), overrides.ToJsonString() );
+			run.Environment["AB_OVERRIDES"] = Path.Combine( folder, "ab.json" );
+			run.Environment["SSL_CERT_FILE"] = Path.Combine( folder, "sink.pem" );
+
+			string output = run.play( [.. StartTests.FIRST_TUTORIALS, .. OPEN_SETTINGS, "click ScreenSettings on_feedback_click", "wait 1",
+				"click ScreenSendFeedback on_send_click", "wait 1", "screen", "click PopupGenericMessage dismiss", "wait 1",
+				"click UIInput#2 set_value Hello", "click UIInput#1 set_value me@example.com", "click ScreenSendFeedback on_send_click", "wait 1",
+				"sleep 8", "wait 0.5", "screen", "quit"] );
+			listener.Stop();
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "label_message: Please write a message.", output );
+			Assert.Contains( "label_sending: Thanks for your feedback!", output );
+			Assert.True( mail.Wait( 5000 ) );
+			Assert.Contains( "Subject: T2R::ME || Taps to Riches", mail.Result );
+			Assert.Contains( "Hello", mail.Result );
+		}
+
+		/// <summary>With notifications on, quitting schedules the local notifications the game's rules choose; with them off, none.</summary>
+		[Fact]
+		public void quitting_schedules_notifications_only_when_they_are_on()
+		{
+			PlayerRun run = new PlayerRun();
+			string off = run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] );
+			Assert.DoesNotContain( "Notification scheduled", off );
+			string on = run.play( ["wait 5", .. OPEN_SETTINGS, "click ScreenSettings on_notifications_click", "wait 1", "quit"] );
+			Assert.DoesNotContain( "Exception", on );
+			Assert.Contains( "Notification scheduled: Notification", on );
+		}
+
+		/// <summary>The first tutorials run on the first session as the player taps and buys, and are not shown again once done.</summary>
+		[Fact]
+		public void first_tutorials_are_not_shown_again_once_done()
+		{
+			PlayerRun run = new PlayerRun();
+			string first = run.play( "wait 5", "screen" );
+			Assert.Contains( "[TutorialFranchise00]", first );
+			run = new PlayerRun();
+			first = run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] );
+			Assert.Contains( "Tutorial/TutorialFranchise03", first );
+			string second = run.play( "wait 5", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", second );
+			Assert.DoesNotContain( "[TutorialFranchise", second );
+		}
+
+		static string resources_file( string name )
+		{
+			for ( DirectoryInfo dir = new DirectoryInfo( AppContext.BaseDirectory ); dir != null; dir = dir.Parent )
+				if ( File.Exists( Path.Combine( dir.FullName, "Assets", "Resources", name ) ) )
+					return Path.Combine( dir.FullName, "Assets", "Resources", name );
+			throw new FileNotFoundException( name );
+		}
+
+		static X509Certificate2 make_certificate()
+		{
+			using RSA rsa = RSA.Create( 2048 );
+			CertificateRequest request = new CertificateRequest( "CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1 );
+			SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+			names.AddDnsName( "localhost" );
+			names.AddIpAddress( IPAddress.Loopback );
+			request.CertificateExtensions.Add( names.Build() );
+			using X509Certificate2 certificate = request.CreateSelfSigned( DateTimeOffset.Now.AddDays( -1 ), DateTimeOffset.Now.AddDays( 1 ) );
+			return X509CertificateLoader.LoadPkcs12( certificate.Export( X509ContentType.Pfx ), null );
+		}
+
+		/// <summary>A mail sink: enough SMTP (with STARTTLS) to take one mail; returns its text.</summary>
+		static string receive_mail( TcpListener listener, X509Certificate2 certificate )
+		{
+			using TcpClient client = listener.AcceptTcpClient();
+			Stream stream = client.GetStream();
+			StreamReader reader = new StreamReader( stream, Encoding.ASCII );
+			void send( string line ) { byte[] bytes = Encoding.ASCII.GetBytes( line + "\r\n" ); stream.Write( bytes ); stream.Flush(); }
+			StringBuilder mail = new StringBuilder();
+			send( "220 localhost" );
+			for ( string line; (line = reader.ReadLine()) != null; )
+			{
+				string command = line.ToUpperInvariant();
+				if ( command.StartsWith( "EHLO" ) )
+					send( stream is SslStream ? "250 localhost" : "250-localhost\r\n250 STARTTLS" );
+				else if ( command.StartsWith( "STARTTLS" ) )
+				{
+					send( "220 ready" );
+					SslStream ssl = new SslStream( stream );
+					ssl.AuthenticateAsServer( certificate );
+					stream = ssl;
+					reader = new StreamReader( stream, Encoding.ASCII );
+				}
+				else if ( command.StartsWith( "DATA" ) )
+				{
+					send( "354 go on" );
+					for ( string body; (body = reader.ReadLine()) != null && body != "."; )
+						mail.AppendLine( body );
+					send( "250 queued" );
+					return mail.ToString();
+				}
+				else if ( command.StartsWith( "QUIT" ) )
+				{
+					send( "221 bye" );
+					break;
+				}
+				else
+					send( "250 ok" );
+			}
+			return mail.ToString();
+		}
+	}
+}
