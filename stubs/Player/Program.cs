@@ -109,10 +109,18 @@ public static class PlayerHost
 	public static string screen()
 	{
 		StringBuilder text = new StringBuilder();
+		// A toast is shown while the Toaster holds it as the active one of its side.
+		HashSet<object> toasts = new HashSet<object>();
+		foreach ( Toaster toaster in EngineHost.FindAll<Toaster>() )
+		{
+			foreach ( string side in new[] { "m_toast_active_bottom", "m_toast_active_left", "m_toast_active_right" } )
+				toasts.Add( typeof( Toaster ).GetField( side, BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( toaster ) );
+		}
+
 		foreach ( MonoBehaviour ui in EngineHost.FindAll<MonoBehaviour>() )
 		{
 			string name = ui.GetType().Name;
-			if ( !(ui is UIBase || ui is ToastBase) || name == "Toaster" || !ui.gameObject.activeInHierarchy || !(name.StartsWith( "Screen" ) || name.StartsWith( "Popup" ) || name.StartsWith( "Toast" ) || name.StartsWith( "HUD" ) || name.StartsWith( "Tutorial" )) )
+			if ( !(ui is UIBase || toasts.Contains( ui )) || name == "Toaster" || !ui.gameObject.activeInHierarchy || !(name.StartsWith( "Screen" ) || name.StartsWith( "Popup" ) || name.StartsWith( "Toast" ) || name.StartsWith( "HUD" ) || name.StartsWith( "Tutorial" )) )
 				continue;
 
 			text.AppendLine( "[" + name + "]" );

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+[assembly: Xunit.CollectionBehavior( DisableTestParallelization = true )]
+
 namespace Game.Tests
 {
 	/// <summary>Runs the game in the Player, as `dotnet run --project stubs/Player` does, in a process of its own

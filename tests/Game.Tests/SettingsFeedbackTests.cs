@@ -39,21 +39,17 @@ namespace Game.Tests
 		/// <summary>The feedback mail: an empty message is refused; a written one goes through SmtpClient (TLS, as the game asks) to the host
 		/// and port the ABVariables hold, here a mail sink on this machine.</summary>
 		[Fact]
-		public void feedback_is_refused_when_empty_and_mailed_to_the_sink_when_written()
+		public async Task feedback_is_refused_when_empty_and_mailed_to_the_sink_when_written()
 		{
 			using X509Certificate2 certificate = make_certificate();
 			TcpListener listener = new TcpListener( IPAddress.Loopback, 0 );
 			listener.Start();
-			Task<string> mail = Task.Run( () => receive_mail( listener, certificate ) );
+			Task<string> mail = Task.Factory.StartNew( () => receive_mail( listener, certificate ), TaskCreationOptions.LongRunning );
 
 			PlayerRun run = new PlayerRun();
 			string folder = Directory.CreateDirectory( run.DataFolder ).FullName;
 			File.WriteAllText( Path.Combine( folder, "sink.pem" ), certificate.ExportCertificatePem() );
-			JsonObject overrides = JsonNode.Parse( File.ReadAllText( resources_file( "ABVariableOverrides.json" ) ) ).AsObject();
-			overrides["FEEDBACK_SENDER_HOST"] = "localhost";
-			overrides["FEEDBACK_SENDER_PORT"] = ((IPEndPoint) listener.LocalEndpoint).Port.ToString();
-			File.WriteAllText( Path.Combine( folder, "ab.json" ), overrides.ToJsonString() );
-			run.Environment["AB_OVERRIDES"] = Path.Combine( folder, "ab.json" );
+			set_overrides( run, ("FEEDBACK_SENDER_HOST", "localhost"), ("FEEDBACK_SENDER_PORT", ((IPEndPoint) listener.LocalEndpoint).Port.ToString()) );
 			run.Environment["SSL_CERT_FILE"] = Path.Combine( folder, "sink.pem" );
 
 			string output = run.play( [.. StartTests.FIRST_TUTORIALS, .. OPEN_SETTINGS, "click ScreenSettings on_feedback_click", "wait 1",
@@ -64,9 +60,9 @@ namespace Game.Tests
 			Assert.DoesNotContain( "Exception", output );
 			Assert.Contains( "label_message: Please write a message.", output );
 			Assert.Contains( "label_sending: Thanks for your feedback!", output );
-			Assert.True( mail.Wait( 5000 ) );
-			Assert.Contains( "Subject: T2R::ME || Taps to Riches", mail.Result );
-			Assert.Contains( "Hello", mail.Result );
+			Assert.Same( mail, await Task.WhenAny( mail, Task.Delay( 5000 ) ) );
+			Assert.Contains( "Subject: T2R::ME || Taps to Riches", await mail );
+			Assert.Contains( "Hello", await mail );
 		}
 
 		/// <summary>With notifications on, quitting schedules the local notifications the game's rules choose; with them off, none.</summary>
@@ -94,6 +90,55 @@ namespace Game.Tests
 			string second = run.play( "wait 5", "screen", "quit" );
 			Assert.DoesNotContain( "Exception", second );
 			Assert.DoesNotContain( "[TutorialFranchise", second );
+		}
+
+		/// <summary>A video for the offline income pays it again through the ad stand-in (the offer's level rule set to 1 by the AB setting).</summary>
+		[Fact]
+		public void offline_income_video_pays_the_income_again()
+		{
+			PlayerRun run = new PlayerRun();
+			set_overrides( run, ("VIDEO_OFFLINE_INCOME_REQUIRED_LEVEL", "1") );
+			run.play( [.. StartTests.FIRST_TUTORIALS, "wait 60", "quit"] );
+			run.play( "wait 5", "quit" );
+			// Time away from the game: its franchises earn while it is closed.
+			System.Threading.Thread.Sleep( 12000 );
+			string third = run.play( "wait 3", "screen", "click PopupOfflineIncome on_watch_click", "wait 3", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", third );
+			Assert.Contains( "AdSystem: video", third );
+			System.Text.RegularExpressions.MatchCollection income = System.Text.RegularExpressions.Regex.Matches( third, @"label_income_lineage_a: \$(\d+)" );
+			Assert.Equal( 2, income.Count );
+			Assert.Equal( 2 * int.Parse( income[0].Groups[1].Value ), int.Parse( income[1].Groups[1].Value ) );
+		}
+
+		/// <summary>A festival waiting for its bundle (the festival's rules as in FestivalsTournamentsTests) offers it once the bundle
+		/// server has it; the offer downloads it through DownloadManager.</summary>
+		[Fact]
+		public void festival_bundle_is_offered_and_downloaded()
+		{
+			PlayerRun run = new PlayerRun();
+			run.play( [.. StartTests.FIRST_TUTORIALS, "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_advisors_click",
+				"wait 1", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 3", "quit"] );
+			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
+			File.WriteAllText( save, System.Text.RegularExpressions.Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":9" ) );
+			string server = Directory.CreateDirectory( Path.Combine( run.DataFolder, "bundle-server" ) ).FullName;
+			// The server publishes the bundle while the game runs.
+			new System.Threading.Thread( () => { System.Threading.Thread.Sleep( 4000 ); File.WriteAllText( Path.Combine( server, "festival_easter.bundle" ), "easter" ); } ).Start();
+			string output = run.play( "wait 10", "sleep 6", "click ToastAssetBundle on_click", "wait 1", "screen",
+				"click PopupAssetBundle on_confirm_click", "wait 3", "quit" );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "[PopupAssetBundle]", output );
+			Assert.True( File.Exists( Path.Combine( run.DataFolder, "persistent", "AssetBundles", "festival_easter.bundle" ) ), output );
+		}
+
+		/// <summary>The game's AB settings file with some values changed, given to the Player.</summary>
+		static void set_overrides( PlayerRun run, params (string name, string value)[] values )
+		{
+			string folder = Directory.CreateDirectory( run.DataFolder ).FullName;
+			JsonObject overrides = JsonNode.Parse( File.ReadAllText( resources_file( "ABVariableOverrides.json" ) ) ).AsObject();
+			foreach ( (string name, string value) in values )
+				overrides[name] = value;
+			File.WriteAllText( Path.Combine( folder, "ab.json" ), overrides.ToJsonString() );
+			run.Environment["AB_OVERRIDES"] = Path.Combine( folder, "ab.json" );
 		}
 
 		static string resources_file( string name )
