@@ -59,17 +59,17 @@ namespace Game.Tests
 			}
 			commands.AddRange( new[] { "wait 3000", "click WidgetMapBuildingInfo#4 on_for_sale_click", "wait 5" } );
 			commands.AddRange( CLOSE_OFFERS );
-			commands.AddRange( new[] { "wait 5", "screen", "click ToastProfitBoost on_click", "wait 1", "click PopupProfitBoost on_activate_click", "wait 1", "screen",
+			commands.AddRange( new[] { "wait 5", "screen", "click ToastProfitBoost on_click", "wait 1", "screen", "click PopupProfitBoost on_activate_click", "wait 1", "screen",
 				"click PopupProfitBoost dismiss", "wait 14400", "screen", "quit" } );
 
 			string output = new PlayerRun().play( commands.ToArray() );
 			Assert.DoesNotContain( "Exception", output );
-			Assert.Contains( "label_multiplier: x2 Profits", output );
+			Assert.Contains( "label_multiplier_next: x2 profits", output );
 			Assert.Contains( "label_timer: 3:59:5", output );
 			double[] per_second = income( output ), premium = gems( output );
-			Assert.Equal( 2 * per_second[0], per_second[1], 2 );	// PROFIT_BOOST_TIERS: the first tier is x2 for 20 gems
-			Assert.Equal( per_second[0], per_second[2], 2 );		// PROFIT_BOOST_DURATION: it ends after 4 hours
-			Assert.Equal( premium[0] - 20, premium[1] );
+			Assert.Equal( 2 * per_second[0], per_second[2], 2 );	// PROFIT_BOOST_TIERS: the first tier is x2 for 20 gems
+			Assert.Equal( per_second[0], per_second[3], 2 );		// PROFIT_BOOST_DURATION: it ends after 4 hours
+			Assert.Equal( premium[0] - 20, premium[2] );
 		}
 
 		[Fact]
