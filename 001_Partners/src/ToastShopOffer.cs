@@ -30,8 +30,16 @@ public class ToastShopOffer : ToastBase
 	{
 		base.on_click();
 
-		ScreenManager.show<ScreenShop>(UIShowSource.ToastShopOffer);
+		ScreenManager.show<ScreenShop>(ShowSource);
 	}
+
+	#endregion
+
+	#region Protected Properties
+
+	protected virtual double SecondsRemaining { get { return CurrencyPremiumSale.SecondsRemaining; } }
+
+	protected virtual UIShowSource ShowSource { get { return UIShowSource.ToastShopOffer; } }
 
 	#endregion
 
@@ -41,7 +49,7 @@ public class ToastShopOffer : ToastBase
 	{
 		while (is_relevant())
 		{
-			UIHelper.set_timer(m_label_timer, CurrencyPremiumSale.SecondsRemaining);
+			UIHelper.set_timer(m_label_timer, SecondsRemaining);
 			yield return UIManager.WAIT_FOR_TIMER;
 		}
 

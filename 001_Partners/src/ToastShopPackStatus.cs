@@ -1,52 +1,18 @@
-using System.Collections;
-using UnityEngine;
-
 /// <summary>
 /// Toast counting down the premium packs on offer in the shop; a tap opens the shop.
 /// </summary>
-public class ToastShopPackStatus : ToastBase
+public class ToastShopPackStatus : ToastShopOffer
 {
-	#region Fields
-
-	[SerializeField] private UILabel[] m_label_timer = new UILabel[0];
-
-	#endregion
-
-	#region ToastBase
-
-	public override void show()
-	{
-		base.show();
-
-		StartCoroutine(timer_coroutine());
-	}
+	#region ToastShopOffer
 
 	public override bool is_relevant()
 	{
 		return ProductManager.IsCurrencyPremiumPackAvailable;
 	}
 
-	public override void on_click()
-	{
-		base.on_click();
+	protected override double SecondsRemaining { get { return ProductManager.SecondsRemainingPacks; } }
 
-		ScreenManager.show<ScreenShop>(UIShowSource.ToastShopPackStatus);
-	}
-
-	#endregion
-
-	#region Private Methods
-
-	private IEnumerator timer_coroutine()
-	{
-		while (is_relevant())
-		{
-			UIHelper.set_timer(m_label_timer, ProductManager.SecondsRemainingPacks);
-			yield return UIManager.WAIT_FOR_TIMER;
-		}
-
-		dismiss(true);
-	}
+	protected override UIShowSource ShowSource { get { return UIShowSource.ToastShopPackStatus; } }
 
 	#endregion
 }
