@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -48,6 +50,29 @@ namespace Game.Tests
 			Assert.Contains( "label: Needs 300 Septillion", output );
 			Assert.Contains( "[PopupNotEnoughCurrency]", output );
 			Assert.Contains( "label_description: You have $75.", output );
+		}
+
+		[Fact]
+		public void the_rocket_house_unlocks_space_and_picking_it_shows_its_map_and_currency_and_is_kept()
+		{
+			PlayerRun run = new PlayerRun();
+			Assert.DoesNotContain( "Exception", run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] ) );
+			// The houses up to Rocket to Space cost about 3e26 cash, out of a test's reach: the saved cash is raised.
+			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
+			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"ResourceCurrencySoftA\":[^,}]+", "\"ResourceCurrencySoftA\":1E+27" ) );
+			// Each kingdom's map offers the next kingdom's house; Tycoon Island's is Rocket to Space, whose socket opens fast travel.
+			string[] houses = [.. Enumerable.Range( 1, 5 ).SelectMany( kingdom => new[] { "click HUDBottom on_fast_travel_click", "wait 1",
+				"click WidgetFastTravelKingdom#" + kingdom + " on_click", "wait 2", "click WidgetMapBuildingInfo#4 on_for_sale_click", "wait 3" } )];
+			string output = run.play( [ "wait 5", "click WidgetMapBuildingInfo#4 on_for_sale_click", "wait 3",
+				.. houses, "click WidgetMapSocket#30 on_click", "wait 1", "screen", "click WidgetFastTravelLineage#1 on_click", "wait 5", "quit" ] );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "[PopupFastTravel]", output );
+			Assert.Contains( "label_name: Rocket to Space", output );
+			Assert.Contains( "\"KingdomManager::ActiveLineage\":1", run.save_text() );
+			// The next start opens on Space's first kingdom, in Space's own soft currency.
+			string kept = run.play( "wait 5", "screen", "quit" );
+			Assert.Contains( "label_name: Ray Gun Emporium", kept );
+			Assert.Contains( "Label: \u00a775", kept );
 		}
 	}
 }
