@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -59,6 +61,40 @@ namespace Game.Tests
 			Assert.Contains( "[PopupPurchaseFailed]", output );
 			Assert.Contains( "[HUDTop]\n  Label: 25\n", output );
 			Assert.DoesNotContain( "\"ProductCurrencyPremiumOneNumPurchases\"", run.save_text() );
+		}
+
+		/// <summary>At level 10 the subscription offer, the premium sale (its date in the AB settings, the new-player wait off) and a
+		/// coupon (rolled after some advisor recruits; the first one a discount) each sell for real money: each fails unpaid.</summary>
+		[Fact]
+		public void the_subscription_sale_and_coupon_offers_fail_unpaid_and_grant_nothing()
+		{
+			PlayerRun run = new PlayerRun();
+			SettingsFeedbackTests.set_overrides( run, ("CURRENCY_PREMIUM_SALE_END_DATE", "2099-12-31"), ("CURRENCY_PREMIUM_SALE_NEW_USER_RESTRICTION_TIME", "0"),
+				("COUPON_COOLDOWN_INSTALL", "0"), ("COUPON_FIRST_TYPE", "Discount") );
+			Assert.DoesNotContain( "Exception", run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] ) );
+			// Level 10 means buying Kickback Bank (60 * 11^9 cash), out of a test's reach: the saved level is raised.
+			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
+			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":10" ) );
+
+			// The free bronze spin comes back every four hours; the coupon comes within six recruits.
+			string[] spin = { "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_advisors_click", "wait 2", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click",
+				"wait 12", "click ScreenAdvisorGachaSpin on_reveal_click", "wait 5", "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3" };
+			string output = run.play( [ "wait 5", "click ToastCurrencyPremiumSubscriptionOffer on_click", "wait 2", "screen", "click WidgetProductIAP#0 on_purchase_click",
+				"wait 3", "click PopupPurchaseFailed dismiss", "wait 2", .. ACHIEVEMENT_TUTORIAL, "screen", "click PopupCurrencyPremiumSale on_get_currency_click", "wait 3",
+				"click WidgetProductIAP#1 on_purchase_click", "wait 3", "click PopupPurchaseFailed dismiss", "wait 1", "click ScreenShop dismiss", "wait 3",
+				.. spin, .. repeat( 5, ["wait 14500", .. spin] ), .. ACHIEVEMENT_TUTORIAL, "screen", "click WidgetProductIAP#0 on_purchase_click", "wait 3", "screen", "quit" ] );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "label_name: Subscription Currency Premium A", output );
+			Assert.Contains( "purchase of currencypremiumsubscriptiona failed", output );
+			// The sale's popup opens the shop at its gems.
+			Assert.Contains( "[PopupCurrencyPremiumSale]", output );
+			Assert.Contains( "purchase of currencypremiumvariantone failed", output );
+			Assert.Contains( "label_price_discount: $24.99", output );
+			Assert.Contains( "purchase of currencypremiumvariantdiscountfive failed", output );
+			Assert.Equal( 3, Regex.Matches( output, "failed: Payment was not made" ).Count );
+			string last = output.Substring( output.LastIndexOf( "clicked WidgetProductIAP#0" ) ).Replace( "\r", "" );
+			Assert.Contains( "[HUDTop]\n  Label: 25\n", last );
+			Assert.DoesNotMatch( "\"Product(CurrencyPremium|Subscription)\\w*NumPurchases\"", run.save_text() );
 		}
 
 		[Fact]
