@@ -64,12 +64,18 @@ public class PopupReward : PopupBase
 
     /// <summary>
     /// Arguments are looked up by type and position: the reward, then a bool at index 0 that
-    /// decides whether the crate animation plays first. An empty argument list shows nothing.
+    /// decides whether the crate animation plays first. An empty argument list, as show_if_pending
+    /// gives, shows the held reward again without the animation.
     /// </summary>
     public override void show(params object[] args)
     {
         if (args.Length == 0)
+        {
+            m_show_animation = false;
+            if (m_reward != null)
+                base.show(args);
             return;
+        }
 
         invoke_show(GameHelperTycoon.get<RewardPlayerResource>(args), GameHelperTycoon.get_bool(args, 0), args);
     }

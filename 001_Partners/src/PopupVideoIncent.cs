@@ -31,12 +31,10 @@ public class PopupVideoIncent : PopupBase {
     }
     
     /// <summary>
-    /// Without arguments nothing is shown and m_incent keeps its previous value.
+    /// Without arguments, as show_if_pending calls it, the popup shows again with the m_incent it held.
     /// </summary>
     public override void show(params object[] args) {
-        if(args.Length > 0) {
-            invoke_show(args.get<PlayerResourceChangeData>(), args);
-        }
+        invoke_show(args.Length > 0 ? args.get<PlayerResourceChangeData>() : m_incent, args);
     }
 
     /// <summary>

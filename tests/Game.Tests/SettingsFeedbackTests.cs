@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -110,6 +111,64 @@ namespace Game.Tests
 			Assert.Equal( 2 * int.Parse( income[0].Groups[1].Value ), int.Parse( income[1].Groups[1].Value ) );
 		}
 
+		/// <summary>Closing the menu asks for an interstitial: the AB settings give it the free-gems video and then rate-us, from level 1.
+		/// The video pays its gems, a second ask within the popups' cooldown shows nothing, and from session 3 rate-us comes once it
+		/// has passed; rating ends its offers.</summary>
+		[Fact]
+		public void interstitials_offer_the_gems_video_and_rate_us_within_their_cooldown()
+		{
+			PlayerRun run = new PlayerRun();
+			set_overrides( run, ("INTERSTITIALS_WATERFALL_SCREEN_MENU_DISMISS", "PopupVideoIncent,PopupRateUs"), ("INTERSTITIALS_REQUIRED_LEVEL_INTERNAL", "1"),
+				("VIDEO_INCENT_CURRENCY_PREMIUM_REQUIRED_LEVEL", "1") );
+			run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] );
+			run.play( "wait 5", "quit" );
+			string[] menu = { "click HUDTop on_menu_click", "wait 2", "click ScreenMenu dismiss", "wait 3", "screen" };
+			// The achievements tutorial comes first: no interstitial shows over a tutorial.
+			string output = run.play( [ "wait 15", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2",
+				"click ScreenAchievements dismiss", "wait 8", .. menu, "click PopupVideoIncent on_watch_click", "wait 5", "screen",
+				"click PopupVideoIncent on_claim_click", "wait 5", .. menu, "wait 300", .. menu, "click PopupRateUs on_rate_us_click", "wait 2", "quit" ] );
+			Assert.DoesNotContain( "Exception", output );
+			string[] screens = output.Replace( "\r", "" ).Split( "clicked ScreenMenu dismiss" );
+			Assert.Contains( "[PopupVideoIncent]\n  label_amount: 5", screens[1] );
+			Assert.Contains( "AdSystem: video", screens[1] );
+			Assert.Equal( 2, Regex.Matches( screens[1], "\\[PopupVideoIncent\\]" ).Count );
+			Assert.Contains( "[HUDTop]\n  Label: 30\n", screens[2] );
+			Assert.DoesNotContain( "[Popup", screens[2] );
+			Assert.Contains( "[PopupRateUs]", screens[3] );
+			Assert.Contains( "\"PopupRateUs::ViewCount{0}\":3", run.save_text() );
+		}
+
+		/// <summary>Once eight crates were opened (the saved count raised; the level rule set to 1 by the AB setting), a crate's reward
+		/// offers its video: after it the popup comes back with the exchanged reward, which is the one claimed.</summary>
+		[Fact]
+		public void a_reward_video_exchanges_the_reward_that_is_then_claimed()
+		{
+			PlayerRun run = new PlayerRun();
+			set_overrides( run, ("VIDEO_REWARD_CRATE_REQUIRED_LEVEL", "1") );
+			run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] );
+			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
+			JsonNode state = JsonNode.Parse( File.ReadAllText( save ) );
+			state["int"]["Statistics::NumRewardCrates"] = 8;
+			File.WriteAllText( save, state.ToJsonString() );
+			// The achievements tutorial, the sign-in that unlocks crates, their tutorial's crate and spin; then a key from the shop,
+			// and half an hour for the video's cooldown after that purchase.
+			string output = run.play( [ "wait 15", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2",
+				"click ScreenAchievements dismiss", "wait 3", .. OPEN_SETTINGS, "click ScreenSettings on_facebook_click", "wait 40", "click HUDTop on_menu_click",
+				"wait 3", "click ScreenMenu on_reward_crates_click", "wait 3", "click TutorialRewardCrates02 dismiss", "wait 2",
+				"click TutorialRewardCrates03 on_button_click", "wait 3", "click WidgetProductRewardCrate#0 on_purchase_click", "wait 5",
+				"click PopupReward on_claim_click", "wait 3", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 12",
+				"click ScreenAdvisorGachaSpin on_reveal_click", "wait 5", "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3",
+				"click ScreenRewardCrates dismiss", "wait 3", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_shop_click", "wait 3",
+				"click WidgetProductShop#3 on_purchase_click", "wait 3", "click PopupCrateKey on_reward_crates_click", "wait 1801",
+				"click WidgetProductRewardCrate#0 on_purchase_click", "wait 5", "click PopupReward on_watch_click", "wait 5",
+				"click ScreenRewardCrates dismiss", "wait 3", "click ScreenShop dismiss", "wait 3", "screen", "click PopupReward on_claim_click", "wait 3", "quit" ] );
+			Assert.DoesNotContain( "Exception", output );
+			string after = output.Substring( output.IndexOf( "clicked PopupReward on_watch_click" ) );
+			Assert.Contains( "AdSystem: video", after );
+			Assert.Matches( "\\[PopupReward\\]\r?\n  label_amount: \\d+\r?\n  label_description: You got \\d+ Crate Keys?!", after );
+			Assert.Contains( "\"RewardManager::NumRewardsExchanged\":1", run.save_text() );
+		}
+
 		/// <summary>A festival waiting for its bundle (the festival's rules as in FestivalsTournamentsTests) offers it once the bundle
 		/// server has it; the offer downloads it through DownloadManager.</summary>
 		[Fact]
@@ -131,7 +190,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The game's AB settings file with some values changed, given to the Player.</summary>
-		static void set_overrides( PlayerRun run, params (string name, string value)[] values )
+		internal static void set_overrides( PlayerRun run, params (string name, string value)[] values )
 		{
 			string folder = Directory.CreateDirectory( run.DataFolder ).FullName;
 			JsonObject overrides = JsonNode.Parse( File.ReadAllText( resources_file( "ABVariableOverrides.json" ) ) ).AsObject();

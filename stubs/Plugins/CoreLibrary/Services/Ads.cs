@@ -28,7 +28,9 @@ public static class AdSystem
 
 	public static bool IsInitialized { get; private set; }
 	public static string Profile { get; private set; }
-	public static bool IsBusy { get { return is_interstitial_active() || s_video.IsShowing || TapjoyAdapter.IsViewShowing; } }
+	/// <summary>An ad over the game: a video or an offer wall. An internal interstitial is one of the game's own popups, which
+	/// may hand on to a video as it closes.</summary>
+	public static bool IsBusy { get { return s_video.IsShowing || TapjoyAdapter.IsViewShowing; } }
 
 	public static void initialize()
 	{
