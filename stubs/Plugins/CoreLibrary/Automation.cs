@@ -1,12 +1,12 @@
 // Stand-in for the maker's shared library: Automation, the channel of the QA automation harness. The
-// harness is not attached to a release build, so it is off (only a test may switch it on) and its log
-// stays silent.
+// harness is attached only when the setting GAME_AUTOMATION is 1; otherwise it is off and its log stays
+// silent. Its records go to the log.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Automation
 {
-	public bool IsEnabled { get; set; }
+	public bool IsEnabled { get; set; } = System.Environment.GetEnvironmentVariable("GAME_AUTOMATION") == "1";
 
 	// Records the data as one JSON log line under the category while automation is on.
 	public static void log(string category, Dictionary<string, object> data)
