@@ -169,6 +169,75 @@ namespace Game.Tests
 			Assert.Contains( "\"RewardManager::NumRewardsExchanged\":1", run.save_text() );
 		}
 
+		/// <summary>NoticeManager's badges: the menu button and the menu's achievements button count a claimable achievement until it is
+		/// claimed.</summary>
+		[Fact]
+		public void the_menu_notice_counts_a_claimable_achievement_until_it_is_claimed()
+		{
+			string output = new PlayerRun().play( [.. StartTests.FIRST_TUTORIALS, "wait 10", "screen", "click HUDTop on_menu_click", "wait 2", "screen",
+				"click ScreenMenu on_achievements_click", "wait 2", "click WidgetScrollableAchievement#1 on_claim_click", "wait 1",
+				"click ScreenAchievements dismiss", "wait 5", "screen", "quit"] ).Replace( "\r", "" );
+			Assert.DoesNotContain( "Exception", output );
+			string[] screens = output.Split( "clicked " );
+			// The label under a UI's name, among its other labels.
+			string notice( string ui ) { return "\\[" + ui + "\\](\\n  [^\\n]*)*?\\n  label_notice: 1\\n"; }
+			Assert.Matches( notice( "HUDTop" ), screens[3] );
+			Assert.Matches( notice( "ScreenMenu" ), screens[4] );
+			Assert.DoesNotMatch( notice( "HUDTop" ), screens[^1] );
+		}
+
+		/// <summary>With an update out (the AB setting), at level 9 (the saved level raised) with an advisor, coming back after an absence
+		/// brings the version-update popup after the offline income and the daily gift; it sends the player to the store.</summary>
+		[Fact]
+		public void an_update_out_is_announced_after_an_absence()
+		{
+			PlayerRun run = new PlayerRun();
+			set_overrides( run, ("IS_UPDATE_AVAILABLE", "true") );
+			run.play( "wait 5", "click TutorialFranchise00 dismiss", "wait 1", "click TutorialFranchise01 on_socket_click", "wait 4",
+				"click TutorialFranchise03 on_socket_click", "wait 1", "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_advisors_click", "wait 1",
+				"click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 3", "quit" );
+			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
+			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":9" ) );
+			// Longer than session 1's game time, so the return is a real absence.
+			System.Threading.Thread.Sleep( 22000 );
+			string output = run.play( "wait 5", "click PopupOfflineIncome on_decline_click", "wait 3", "click PopupDailyGift on_collect_click", "wait 5",
+				"click PopupReward on_claim_click", "wait 5", "screen", "click PopupVersionUpdate on_confirm_click", "wait 2", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", output );
+			// The store link opens as the button's method runs, before the Player reports the click.
+			string[] screens = output.Split( "clicked PopupVersionUpdate on_confirm_click" );
+			Assert.Contains( "[PopupVersionUpdate]", screens[0] );
+			Assert.Contains( "Application.OpenURL: https://store.example/", screens[0].Substring( screens[0].IndexOf( "[PopupVersionUpdate]" ) ) );
+			Assert.DoesNotContain( "[PopupVersionUpdate]", screens[1] );
+		}
+
+		/// <summary>The menu's quit asks first, saving as the prompt opens; confirming quits the game, so no later command runs.</summary>
+		[Fact]
+		public void quitting_from_the_menu_asks_saves_and_quits()
+		{
+			PlayerRun run = new PlayerRun();
+			string output = run.play( [.. StartTests.FIRST_TUTORIALS, "wait 10", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_quit_click",
+				"wait 2", "screen", "click PopupQuitGame on_quit_game_click", "wait 2", "screen"] );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "[PopupQuitGame]", output );
+			Assert.Single( Regex.Matches( output, "\\[HUDTop\\]" ) );
+			Assert.Contains( "\"Main::Session\":1", run.save_text() );
+		}
+
+		/// <summary>With the QA harness attached (GAME_AUTOMATION), the automation dump records each screen and popup as it shows and
+		/// goes, with its buttons; without it, nothing is recorded.</summary>
+		[Fact]
+		public void the_automation_dump_records_what_shows_once_the_harness_is_attached()
+		{
+			string[] menu = { "wait 5", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu dismiss", "wait 2", "quit" };
+			PlayerRun run = new PlayerRun();
+			run.Environment["GAME_AUTOMATION"] = "1";
+			string output = run.play( menu );
+			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "Automation: Screen {\"Identifier\":\"ScreenMenu\",\"Event\":\"Show\",\"Buttons\":[{\"Identifier\":\"button_achievements\"", output );
+			Assert.Contains( "Automation: Screen {\"Identifier\":\"ScreenMenu\",\"Event\":\"Dismiss\"", output );
+			Assert.DoesNotContain( "Automation:", new PlayerRun().play( menu ) );
+		}
+
 		/// <summary>A festival waiting for its bundle (the festival's rules as in FestivalsTournamentsTests) offers it once the bundle
 		/// server has it; the offer downloads it through DownloadManager.</summary>
 		[Fact]
