@@ -231,7 +231,8 @@ namespace UnityEngine
 				bool any = false;
 				foreach (var c in s_components.ToArray())
 				{
-					if (c.m_started || !c.m_enabled_state || c.is_dead) continue;
+					// A component destroyed before its first frame (e.g. in Awake) never gets Start, as in Unity.
+					if (c.m_started || !c.m_enabled_state || c.is_dead || s_pending_destroy.Contains(c)) continue;
 					any = c.m_started = true;
 					c.m_update = find_method(c.GetType(), "Update", 0);
 					c.m_late_update = find_method(c.GetType(), "LateUpdate", 0);
