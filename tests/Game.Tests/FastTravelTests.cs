@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -58,8 +56,7 @@ namespace Game.Tests
 			PlayerRun run = new PlayerRun();
 			Assert.DoesNotContain( "Exception", run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] ) );
 			// The houses up to Rocket to Space cost about 3e26 cash, out of a test's reach: the saved cash is raised.
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"ResourceCurrencySoftA\":[^,}]+", "\"ResourceCurrencySoftA\":1E+27" ) );
+			run.set_saved( "double", "ResourceCurrencySoftA", 1e27 );
 			// Each kingdom's map offers the next kingdom's house; Tycoon Island's is Rocket to Space, whose socket opens fast travel.
 			string[] houses = [.. Enumerable.Range( 1, 5 ).SelectMany( kingdom => new[] { "click HUDBottom on_fast_travel_click", "wait 1",
 				"click WidgetFastTravelKingdom#" + kingdom + " on_click", "wait 2", "click WidgetMapBuildingInfo#4 on_for_sale_click", "wait 3" } )];

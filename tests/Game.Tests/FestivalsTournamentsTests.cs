@@ -19,8 +19,7 @@ namespace Game.Tests
 				"wait 1", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 3", "quit"] );
 			Assert.DoesNotContain( "Exception", first );
 			// Level 9 means buying Coffee Bean Bistro (60 * 11^8 cash), out of a test's reach: the saved level is raised.
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":9" ) );
+			run.set_saved( "int", "Player::Level", 9 );
 			Directory.CreateDirectory( Path.Combine( run.DataFolder, "bundle-server" ) );
 			File.WriteAllText( Path.Combine( run.DataFolder, "bundle-server", "festival_easter.bundle" ), "easter" );
 

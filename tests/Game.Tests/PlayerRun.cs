@@ -43,10 +43,20 @@ namespace Game.Tests
 			return Output;
 		}
 
+		string SaveFile => Path.Combine( DataFolder, "persistent", "SaveSystem.json" );
+
 		/// <summary>The text the save file holds after a quit.</summary>
 		public string save_text()
 		{
-			return File.ReadAllText( Path.Combine( DataFolder, "persistent", "SaveSystem.json" ) );
+			return File.ReadAllText( SaveFile );
+		}
+
+		/// <summary>Sets a value in a table ("int", "double"...) of the save between sessions: a test raises what play can't reach in it.</summary>
+		public void set_saved( string table, string key, System.Text.Json.Nodes.JsonNode value )
+		{
+			System.Text.Json.Nodes.JsonNode state = System.Text.Json.Nodes.JsonNode.Parse( save_text() );
+			state[table][key] = value;
+			File.WriteAllText( SaveFile, state.ToJsonString() );
 		}
 	}
 }

@@ -124,8 +124,7 @@ namespace Game.Tests
 			run.play( "wait 5", "quit" );
 			string[] menu = { "click HUDTop on_menu_click", "wait 2", "click ScreenMenu dismiss", "wait 3", "screen" };
 			// The achievements tutorial comes first: no interstitial shows over a tutorial.
-			string output = run.play( [ "wait 15", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2",
-				"click ScreenAchievements dismiss", "wait 8", .. menu, "click PopupVideoIncent on_watch_click", "wait 5", "screen",
+			string output = run.play( [ .. ShopTests.ACHIEVEMENT_TUTORIAL, "wait 5", .. menu, "click PopupVideoIncent on_watch_click", "wait 5", "screen",
 				"click PopupVideoIncent on_claim_click", "wait 5", .. menu, "wait 300", .. menu, "click PopupRateUs on_rate_us_click", "wait 2", "quit" ] );
 			Assert.DoesNotContain( "Exception", output );
 			string[] screens = output.Replace( "\r", "" ).Split( "clicked ScreenMenu dismiss" );
@@ -146,14 +145,10 @@ namespace Game.Tests
 			PlayerRun run = new PlayerRun();
 			set_overrides( run, ("VIDEO_REWARD_CRATE_REQUIRED_LEVEL", "1") );
 			run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] );
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			JsonNode state = JsonNode.Parse( File.ReadAllText( save ) );
-			state["int"]["Statistics::NumRewardCrates"] = 8;
-			File.WriteAllText( save, state.ToJsonString() );
+			run.set_saved( "int", "Statistics::NumRewardCrates", 8 );
 			// The achievements tutorial, the sign-in that unlocks crates, their tutorial's crate and spin; then a key from the shop,
 			// and half an hour for the video's cooldown after that purchase.
-			string output = run.play( [ "wait 15", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2",
-				"click ScreenAchievements dismiss", "wait 3", .. OPEN_SETTINGS, "click ScreenSettings on_facebook_click", "wait 40", "click HUDTop on_menu_click",
+			string output = run.play( [ .. ShopTests.ACHIEVEMENT_TUTORIAL, .. OPEN_SETTINGS, "click ScreenSettings on_facebook_click", "wait 40", "click HUDTop on_menu_click",
 				"wait 3", "click ScreenMenu on_reward_crates_click", "wait 3", "click TutorialRewardCrates02 dismiss", "wait 2",
 				"click TutorialRewardCrates03 on_button_click", "wait 3", "click WidgetProductRewardCrate#0 on_purchase_click", "wait 5",
 				"click PopupReward on_claim_click", "wait 3", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 12",
@@ -196,8 +191,7 @@ namespace Game.Tests
 			run.play( "wait 5", "click TutorialFranchise00 dismiss", "wait 1", "click TutorialFranchise01 on_socket_click", "wait 4",
 				"click TutorialFranchise03 on_socket_click", "wait 1", "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_advisors_click", "wait 1",
 				"click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 3", "quit" );
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":9" ) );
+			run.set_saved( "int", "Player::Level", 9 );
 			// Longer than session 1's game time, so the return is a real absence.
 			System.Threading.Thread.Sleep( 22000 );
 			string output = run.play( "wait 5", "click PopupOfflineIncome on_decline_click", "wait 3", "click PopupDailyGift on_collect_click", "wait 5",
@@ -246,8 +240,7 @@ namespace Game.Tests
 			PlayerRun run = new PlayerRun();
 			run.play( [.. StartTests.FIRST_TUTORIALS, "click HUDTop on_menu_click", "wait 1", "click ScreenMenu on_advisors_click",
 				"wait 1", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click", "wait 3", "quit"] );
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			File.WriteAllText( save, System.Text.RegularExpressions.Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":9" ) );
+			run.set_saved( "int", "Player::Level", 9 );
 			string server = Directory.CreateDirectory( Path.Combine( run.DataFolder, "bundle-server" ) ).FullName;
 			// The server publishes the bundle while the game runs.
 			new System.Threading.Thread( () => { System.Threading.Thread.Sleep( 4000 ); File.WriteAllText( Path.Combine( server, "festival_easter.bundle" ), "easter" ); } ).Start();

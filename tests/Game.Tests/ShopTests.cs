@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -9,7 +8,7 @@ namespace Game.Tests
 	public class ShopTests
 	{
 		// TutorialAchievement00 points at the menu, 01 at the achievements button; then the map is free again.
-		static readonly string[] ACHIEVEMENT_TUTORIAL = {
+		internal static readonly string[] ACHIEVEMENT_TUTORIAL = {
 			"wait 15", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_achievements_click", "wait 2",
 			"click ScreenAchievements dismiss", "wait 3" };
 
@@ -73,8 +72,7 @@ namespace Game.Tests
 				("COUPON_COOLDOWN_INSTALL", "0"), ("COUPON_FIRST_TYPE", "Discount") );
 			Assert.DoesNotContain( "Exception", run.play( [.. StartTests.FIRST_TUTORIALS, "quit"] ) );
 			// Level 10 means buying Kickback Bank (60 * 11^9 cash), out of a test's reach: the saved level is raised.
-			string save = Path.Combine( run.DataFolder, "persistent", "SaveSystem.json" );
-			File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), "\"Player::Level\":\\d+", "\"Player::Level\":10" ) );
+			run.set_saved( "int", "Player::Level", 10 );
 
 			// The free bronze spin comes back every four hours; the coupon comes within six recruits.
 			string[] spin = { "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_advisors_click", "wait 2", "click WidgetProductAdvisorGachaSpin#0 on_purchase_click",
