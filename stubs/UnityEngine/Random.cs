@@ -3,7 +3,8 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random s_rng = new System.Random();
+		// Seeded at random as Unity does, unless the host fixes the seed (GAME_RANDOM_SEED) to replay a run.
+		static readonly System.Random s_rng = int.TryParse(System.Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
 
 		// A value in [0, 1], both ends included.
 		public static float value => (float)(s_rng.Next(0, 16777217) / 16777216.0);

@@ -12,8 +12,9 @@ namespace Game.Tests
 	{
 		public string DataFolder { get; } = Path.Combine( Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString( "N" ) );
 		public string Output { get; private set; } = "";
-		/// <summary>Settings given to the Player through its environment (e.g. AB_OVERRIDES).</summary>
-		public System.Collections.Generic.Dictionary<string, string> Environment { get; } = new System.Collections.Generic.Dictionary<string, string>();
+		/// <summary>Settings given to the Player through its environment (e.g. AB_OVERRIDES). The random seed is fixed, so a run
+		/// rolls the same crates and spins each time.</summary>
+		public System.Collections.Generic.Dictionary<string, string> Environment { get; } = new System.Collections.Generic.Dictionary<string, string> { ["GAME_RANDOM_SEED"] = "1" };
 
 		public string play( params string[] commands )
 		{

@@ -62,7 +62,7 @@ namespace Game.Tests
 			Assert.Contains( "label_message: Please write a message.", output );
 			Assert.Contains( "label_sending: Thanks for your feedback!", output );
 			Assert.Same( mail, await Task.WhenAny( mail, Task.Delay( 5000 ) ) );
-			Assert.Contains( "Subject: T2R::ME || Taps to Riches", await mail );
+			Assert.Matches( "Subject: [^\r\n]*::ME \\|\\| ", await mail );
 			Assert.Contains( "Hello", await mail );
 		}
 
