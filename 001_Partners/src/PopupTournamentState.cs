@@ -89,6 +89,7 @@ public class PopupTournamentState : PopupBase
     // Template for 'claim' button callback.
     public void on_claim_click()
     {
+        TournamentManager.claim_reward();
         dismiss();
 
         ScreenManager.show<ScreenTournamentLeaderboard>(UIShowSource.PopupTournamentStateButtonClaim);
