@@ -34,8 +34,9 @@ public static class PlayerHost
 		recycling_bin.gameObject.SetActive( false );
 		recycling_bin.SetParent( main_object.transform );
 		typeof( Main ).GetField( "m_recycling_bin", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( main, recycling_bin );
-		// The QA automation dump sits beside Main; it removes itself unless the harness is attached.
+		// The QA automation dump and data request menu sit beside Main; each removes itself unless the harness is attached.
 		main_object.AddComponent<AutomationDumpManager>();
+		main_object.AddComponent<AutomationDataRequestMenuTycoon>();
 		main_object.SetActive( true );
 		EngineHost.Step( FRAME );
 		return main;

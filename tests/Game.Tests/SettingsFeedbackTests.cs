@@ -218,17 +218,23 @@ namespace Game.Tests
 		}
 
 		/// <summary>With the QA harness attached (GAME_AUTOMATION), the automation dump records each screen and popup as it shows and
-		/// goes, with its buttons; without it, nothing is recorded.</summary>
+		/// goes, with its buttons, and the harness's Resources request writes the QA toolkit's Resources.txt, every kingdom in it;
+		/// without it, nothing is recorded.</summary>
 		[Fact]
 		public void the_automation_dump_records_what_shows_once_the_harness_is_attached()
 		{
-			string[] menu = { "wait 5", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu dismiss", "wait 2", "quit" };
+			string[] menu = { "wait 5", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu dismiss", "wait 2", "click AutomationDataRequestMenuTycoon request Resources", "quit" };
 			PlayerRun run = new PlayerRun();
 			run.Environment["GAME_AUTOMATION"] = "1";
 			string output = run.play( menu );
 			Assert.DoesNotContain( "Exception", output );
 			Assert.Contains( "Automation: Screen {\"Identifier\":\"ScreenMenu\",\"Event\":\"Show\",\"Buttons\":[{\"Identifier\":\"button_achievements\"", output );
 			Assert.Contains( "Automation: Screen {\"Identifier\":\"ScreenMenu\",\"Event\":\"Dismiss\"", output );
+			string resources = Path.Combine( run.DataFolder, "persistent", "QAToolkit", "Resources.txt" );
+			Assert.Contains( "Automation: Resources {\"ResourcesOutputLocation\":" + JsonValue.Create( resources ).ToJsonString(), output );
+			JsonObject kingdoms = JsonNode.Parse( File.ReadAllText( resources ) )["KingdomData"].AsObject();
+			foreach ( KingdomType kingdom in Enum.GetValues<KingdomType>() )
+				Assert.True( kingdom is KingdomType.Invalid or KingdomType.COUNT_DEVELOPMENT_ONLY or KingdomType.ComingSoon || kingdoms.ContainsKey( kingdom.ToString() ), kingdom.ToString() );
 			Assert.DoesNotContain( "Automation:", new PlayerRun().play( menu ) );
 		}
 
