@@ -46,12 +46,14 @@ public static class Localization
 		}
 	}
 
-	// The text of key in the current language; a key with no text comes back as the key.
+	// The text of key in the current language, else in the file's first language, as NGUI falls back
+	// for an empty entry; a key with no text in either comes back as the key.
 	public static string Get(string key)
 	{
 		Dictionary<string, string> table;
 		string text;
 		if (key != null && texts.TryGetValue(language, out table) && table.TryGetValue(key, out text) && text != null) return text;
+		if (key != null && texts.Count > 0 && texts.Values.First().TryGetValue(key, out text) && text != null) return text;
 		return key;
 	}
 
