@@ -57,17 +57,24 @@ namespace Game.Tests
 			Assert.Contains( "\"AdvisorManager::ActiveAdvisorA0\":\"" + advisors[0] + "\"", run.save_text() );
 		}
 
+		// With four advisors owned and the tap-hold hint played, the selection tutorials run: the hint on the HUD's
+		// advisors, then the screen's first slot (after the HUD's three), then the first advisor sorted by rarity.
 		[Fact]
 		public void an_advisor_assigned_to_a_slot_replaces_the_one_there_and_stays_after_a_restart()
 		{
 			PlayerRun run = new PlayerRun();
-			string[] swap = { "screen", "click HUDBottom on_swap_click", "wait 2", "click WidgetScrollableAdvisorSelection#0 on_click", "wait 5",
-				"click ScreenAdvisorSelection dismiss", "wait 2", "screen", "quit" };
+			string[] swap = { "click TutorialFranchiseTapHold00 dismiss", "wait 2", "click WidgetMapBuildingInfo#0 on_press", "wait 4",
+				"click WidgetMapBuildingInfo#0 on_release", "wait 3", "screen", "click HUDBottom on_swap_click", "wait 2", "screen",
+				"click WidgetAdvisorSortToggle#1 OnClick", "wait 1", "click WidgetAdvisorSlot#3 on_click", "wait 2",
+				"click WidgetScrollableAdvisorSelection#0 on_click", "wait 5", "click ScreenAdvisorSelection dismiss", "wait 2", "screen", "quit" };
 			string output = run.play( play( FIRST_SPIN, new[] { "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3" }, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, swap ) );
 			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "[TutorialAdvisorSelection01]", output );
+			Assert.Contains( "\"TutorialManager::TutorialAdvisorSelection02\":1", run.save_text() );
+			Assert.Contains( "\"ScreenAdvisors::SortType\":2", run.save_text() );
 
 			string[] screens = output.Split( "clicked HUDBottom on_swap_click" );
-			List<string> before = labels( screens[0], "HUDBottom", "label_name" );
+			List<string> before = labels( screens[0], "TutorialAdvisorSelection00", "label_name" );
 			List<string> after = labels( screens[1].Substring( screens[1].IndexOf( "clicked ScreenAdvisorSelection dismiss" ) ), "HUDBottom", "label_name" );
 			Assert.Equal( 3, before.Count );
 			Assert.Equal( 3, after.Count );
