@@ -85,6 +85,32 @@ namespace Game.Tests
 			Assert.Equal( after.OrderBy( x => x ), labels( restart, "HUDBottom", "label_name" ).OrderBy( x => x ) );
 		}
 
+		// The fifth spin brings Bargain Betty (Upgrade Cost, level 1). From copies of that save, with the same cash, the
+		// same two upgrades are bought with her in the first slot and without her: she takes off what her label says.
+		[Fact]
+		public void a_cost_advisor_lowers_the_upgrade_cost_as_its_label_says()
+		{
+			PlayerRun run = new PlayerRun();
+			run.play( play( FIRST_SPIN, new[] { "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3" }, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, new[] { "quit" } ) );
+			Assert.Contains( "BargainBetty", owned( run.save_text() ) );
+
+			List<double> spent = new List<double>();
+			string output = null;
+			foreach ( string advisor in new[] { "LuckyLou", "BargainBetty" } )
+			{
+				PlayerRun copy = run.copy();
+				copy.set_saved( "double", "ResourceCurrencySoftA", 100000 );
+				copy.set_saved( "string", "AdvisorManager::ActiveAdvisorA0", advisor );
+				output = copy.play( "wait 5", "screen", "click WidgetMapBuildingInfo#0 on_release", "click WidgetMapBuildingInfo#0 on_release", "screen", "quit" );
+				Assert.DoesNotContain( "Exception", output );
+				List<double> cash = Regex.Matches( output, @"\[HUDTop\]\n  Label: \d+\n  Label: \$([\d,]+)\n" ).Select( m => double.Parse( m.Groups[1].Value.Replace( ",", "" ) ) ).ToList();
+				spent.Add( cash[0] - cash[1] );
+			}
+
+			Assert.Contains( "label_advisor_perk0: -10% Upgrade Cost", output );
+			Assert.InRange( spent[1] / spent[0], 0.85, 0.95 );
+		}
+
 		[Fact]
 		public void the_collection_lists_every_advisor_with_the_owned_ones_first()
 		{

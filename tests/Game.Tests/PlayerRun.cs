@@ -52,6 +52,19 @@ namespace Game.Tests
 			return File.ReadAllText( SaveFile );
 		}
 
+		/// <summary>A new run on a copy of this run's data folder.</summary>
+		public PlayerRun copy()
+		{
+			PlayerRun run = new PlayerRun();
+			foreach ( string file in Directory.GetFiles( DataFolder, "*", SearchOption.AllDirectories ) )
+			{
+				string target = Path.Combine( run.DataFolder, Path.GetRelativePath( DataFolder, file ) );
+				Directory.CreateDirectory( Path.GetDirectoryName( target ) );
+				File.Copy( file, target );
+			}
+			return run;
+		}
+
 		/// <summary>Sets a value in a table ("int", "double"...) of the save between sessions: a test raises what play can't reach in it.</summary>
 		public void set_saved( string table, string key, System.Text.Json.Nodes.JsonNode value )
 		{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -36,14 +35,7 @@ namespace Game.Tests
 		/// <summary>A new start on a copy of the earned save.</summary>
 		public PlayerRun copy()
 		{
-			PlayerRun run = new PlayerRun();
-			foreach ( string file in Directory.GetFiles( Earned.DataFolder, "*", SearchOption.AllDirectories ) )
-			{
-				string target = Path.Combine( run.DataFolder, Path.GetRelativePath( Earned.DataFolder, file ) );
-				Directory.CreateDirectory( Path.GetDirectoryName( target ) );
-				File.Copy( file, target );
-			}
-			return run;
+			return Earned.copy();
 		}
 	}
 
