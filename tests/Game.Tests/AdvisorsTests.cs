@@ -57,17 +57,24 @@ namespace Game.Tests
 			Assert.Contains( "\"AdvisorManager::ActiveAdvisorA0\":\"" + advisors[0] + "\"", run.save_text() );
 		}
 
+		// With four advisors owned and the tap-hold hint played, the selection tutorials run: the hint on the HUD's
+		// advisors, then the screen's first slot (after the HUD's three), then the first advisor sorted by rarity.
 		[Fact]
 		public void an_advisor_assigned_to_a_slot_replaces_the_one_there_and_stays_after_a_restart()
 		{
 			PlayerRun run = new PlayerRun();
-			string[] swap = { "screen", "click HUDBottom on_swap_click", "wait 2", "click WidgetScrollableAdvisorSelection#0 on_click", "wait 5",
-				"click ScreenAdvisorSelection dismiss", "wait 2", "screen", "quit" };
+			string[] swap = { "click TutorialFranchiseTapHold00 dismiss", "wait 2", "click WidgetMapBuildingInfo#0 on_press", "wait 4",
+				"click WidgetMapBuildingInfo#0 on_release", "wait 3", "screen", "click HUDBottom on_swap_click", "wait 2", "screen",
+				"click WidgetAdvisorSortToggle#1 OnClick", "wait 1", "click WidgetAdvisorSlot#3 on_click", "wait 2",
+				"click WidgetScrollableAdvisorSelection#0 on_click", "wait 5", "click ScreenAdvisorSelection dismiss", "wait 2", "screen", "quit" };
 			string output = run.play( play( FIRST_SPIN, new[] { "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3" }, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, swap ) );
 			Assert.DoesNotContain( "Exception", output );
+			Assert.Contains( "[TutorialAdvisorSelection01]", output );
+			Assert.Contains( "\"TutorialManager::TutorialAdvisorSelection02\":1", run.save_text() );
+			Assert.Contains( "\"ScreenAdvisors::SortType\":2", run.save_text() );
 
 			string[] screens = output.Split( "clicked HUDBottom on_swap_click" );
-			List<string> before = labels( screens[0], "HUDBottom", "label_name" );
+			List<string> before = labels( screens[0], "TutorialAdvisorSelection00", "label_name" );
 			List<string> after = labels( screens[1].Substring( screens[1].IndexOf( "clicked ScreenAdvisorSelection dismiss" ) ), "HUDBottom", "label_name" );
 			Assert.Equal( 3, before.Count );
 			Assert.Equal( 3, after.Count );
@@ -76,6 +83,32 @@ namespace Game.Tests
 
 			string restart = run.play( "wait 5", "screen", "quit" );
 			Assert.Equal( after.OrderBy( x => x ), labels( restart, "HUDBottom", "label_name" ).OrderBy( x => x ) );
+		}
+
+		// The fifth spin brings Bargain Betty (Upgrade Cost, level 1). From copies of that save, with the same cash, the
+		// same two upgrades are bought with her in the first slot and without her: she takes off what her label says.
+		[Fact]
+		public void a_cost_advisor_lowers_the_upgrade_cost_as_its_label_says()
+		{
+			PlayerRun run = new PlayerRun();
+			run.play( play( FIRST_SPIN, new[] { "click ScreenAdvisorGachaSpin on_dismiss_click", "wait 3" }, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, NEXT_SPIN, new[] { "quit" } ) );
+			Assert.Contains( "BargainBetty", owned( run.save_text() ) );
+
+			List<double> spent = new List<double>();
+			string output = null;
+			foreach ( string advisor in new[] { "LuckyLou", "BargainBetty" } )
+			{
+				PlayerRun copy = run.copy();
+				copy.set_saved( "double", "ResourceCurrencySoftA", 100000 );
+				copy.set_saved( "string", "AdvisorManager::ActiveAdvisorA0", advisor );
+				output = copy.play( "wait 5", "screen", "click WidgetMapBuildingInfo#0 on_release", "click WidgetMapBuildingInfo#0 on_release", "screen", "quit" );
+				Assert.DoesNotContain( "Exception", output );
+				List<double> cash = Regex.Matches( output, @"\[HUDTop\]\n  Label: \d+\n  Label: \$([\d,]+)\n" ).Select( m => double.Parse( m.Groups[1].Value.Replace( ",", "" ) ) ).ToList();
+				spent.Add( cash[0] - cash[1] );
+			}
+
+			Assert.Contains( "label_advisor_perk0: -10% Upgrade Cost", output );
+			Assert.InRange( spent[1] / spent[0], 0.85, 0.95 );
 		}
 
 		[Fact]
