@@ -134,7 +134,7 @@ namespace Game.Tests
 		static void schedule( JsonObject tournament, string file, DateTime time )
 		{
 			string format = "yyyy-MM-dd HH:mm:ss";
-			JsonObject written = File.Exists( file ) ? JsonNode.Parse( File.ReadAllText( file ) ).AsObject() : JsonNode.Parse( tournament.ToJsonString() ).AsObject();
+			JsonObject written = File.Exists( file ) ? JsonNode.Parse( File.ReadAllText( file ) ).AsObject() : tournament;
 			written["date_preview"] = time.AddDays( -2 ).ToString( format );
 			written["date_active"] = time.AddDays( -1 ).ToString( format );
 			written["date_scoring"] = time.AddHours( 1 ).ToString( format );

@@ -158,9 +158,10 @@ public static class TournamentServer
 				if (player == null) return null;
 				List<string> friend_ids = new List<string>(read(data, "friends").Split(','));
 				List<Contestant> league = league_of(file, player);
-				Percentile bracket = percentile(file, player);
-				int first = league.FindIndex(contestant => percentile(file, contestant) == bracket);
-				int last = league.FindLastIndex(contestant => percentile(file, contestant) == bracket);
+				List<Percentile> brackets = league.ConvertAll(contestant => TournamentManager.calculate_percentile(league.IndexOf(contestant) / (float)league.Count));
+				Percentile bracket = brackets[league.IndexOf(player)];
+				int first = brackets.IndexOf(bracket);
+				int last = brackets.LastIndexOf(bracket);
 				Dictionary<string, object> global = new Dictionary<string, object>
 				{
 					{ "same", league.GetRange(first, last - first + 1).ConvertAll<object>(contestant => entry(file, contestant)) },
