@@ -78,51 +78,69 @@ namespace Game.Tests
 			string server = Path.Combine( run.DataFolder, "tournament-server", "tournament.json" );
 			Directory.CreateDirectory( Path.GetDirectoryName( server ) );
 			JsonObject tournament = new JsonObject { ["token"] = "t1", ["contestants"] = new JsonArray(
-				contestant( "1001", "Ann L.", 500 ), contestant( "1002", "Bob K.", 50 ), contestant( "1003", "Cy D.", 1 ) ) };
+				contestant( "1001", "Ann L.", 500 ), contestant( "1002", "Bob K.", 50 ), contestant( "1003", "Cy D.", 1 ), contestant( "1004", "Di E.", 1 ),
+				contestant( "1005", "Ed F.", 1 ), contestant( "1006", "Flo G.", 1 ), contestant( "1007", "Gus H.", 1 ), contestant( "1008", "Hal I.", 1 ), contestant( "1009", "Ivy J.", 1 ) ) };
 			schedule( tournament, server, DateTime.UtcNow );
 
 			// Session 2: the toast opens the launcher and its rewards; enrolling signed out asks to sign in and enrolls nothing.
 			string second = run.play( "wait 5", "click TutorialTournament00 dismiss", "wait 1", "click ToastTournamentTimer on_click", "wait 2",
-				"click TutorialTournament01 dismiss", "wait 1", "click TutorialTournament02 dismiss", "wait 1", "click ScreenTournamentLauncher on_rewards_click",
+				"click TutorialTournament01 dismiss", "wait 1", "click TutorialTournament02 dismiss", "wait 1", "screen", "click ScreenTournamentLauncher on_rewards_click",
 				"wait 2", "screen", "click ScreenTournamentRewards dismiss", "wait 2", "click ScreenTournamentLauncher on_enroll_click", "wait 2", "screen",
 				// Signed in, the enroll button asks for a prestige, and the prestige enrolls the player in the league of its income.
 				"click PopupFacebookInfo on_login_click", "wait 40", "click TutorialRewardCrates00 dismiss", "wait 5", "click TutorialRewardCrates03 dismiss",
 				"wait 40", "click ToastTournamentTimer on_click", "wait 2", "click ScreenTournamentLauncher on_enroll_click", "wait 2",
 				"click PopupTournamentPrestige on_confirm_click", "wait 2", "click PopupPrestigeConfirmation on_reset_click", "wait 10",
 				"click ScreenPrestige dismiss", "wait 3", "click PopupStarterPack dismiss", "wait 2", "click PopupTournamentState dismiss", "wait 2",
-				// The posted income ranks the player: $1/sec ties Cy D. below him, $2/sec passes him.
+				// The posted income ranks the player: $1/sec ties the seven at $1/sec below them (Top 90%), $2/sec passes them (Top 25%).
 				"click WidgetMapBuildingInfo#0 on_for_sale_click", "wait 300", "click ToastTournamentTimer on_click", "wait 3",
 				"click TutorialTournament05 dismiss", "screen", "click ScreenTournamentLeaderboard dismiss", "wait 2",
 				"click WidgetMapBuildingInfo#0 on_for_sale_click", "click WidgetMapBuildingInfo#1 on_for_sale_click", "click WidgetMapBuildingInfo#2 on_for_sale_click",
 				"wait 300", "click PopupProfitBoost dismiss", "wait 2", "click ToastTournamentTimer on_click", "wait 3", "click ScreenTournamentLeaderboard on_friends_click", "wait 1", "screen",
 				"click ScreenTournamentLeaderboard on_global_click", "wait 1", "screen", "quit" );
 			Assert.DoesNotContain( "Exception", second );
-			Assert.Contains( "label_name: Top 10%", second );
+			// The launcher shows the Top 1% prize, and its rewards screen each bracket's, as the data gives them.
+			string launcher = second.Substring( 0, second.IndexOf( "clicked ScreenTournamentLauncher on_rewards_click" ) );
+			Assert.Matches( @"\[ScreenTournamentLauncher\][^\[]+label_name: Top 1%\s+label_amount: " + prize( "TopOne" ) + " Gems", launcher );
+			string rewards = second.Substring( launcher.Length, second.IndexOf( "clicked ScreenTournamentRewards dismiss" ) - launcher.Length );
+			foreach ( (string percentile, string name) in BRACKETS )
+				Assert.Matches( @"\[ScreenTournamentRewards\][^\[]+label_name: " + name + @"\s+label_amount: " + prize( percentile ) + " Gems", rewards );
 			string signed_out = second.Substring( second.IndexOf( "clicked ScreenTournamentLauncher on_enroll_click" ) );
 			Assert.Contains( "[PopupFacebookInfo]", signed_out.Substring( 0, signed_out.IndexOf( "clicked PopupFacebookInfo" ) ) );
 			Assert.DoesNotContain( "[PopupTournamentPrestige]", signed_out.Substring( 0, signed_out.IndexOf( "clicked PopupFacebookInfo" ) ) );
-			Assert.Matches( @"label_display_name: Player\s+label_income_per_second: \$1/sec\s+label_percentile: Top 80%", second );
-			Assert.Matches( @"label_display_name: Player\s+label_income_per_second: \$2/sec\s+label_percentile: Top 50%", second );
+			Assert.Matches( @"label_display_name: Player\s+label_income_per_second: \$1/sec\s+label_percentile: Top 90%[^\[]+label_name: Top 90%\s+label_amount: " + prize( "TopNinety" )
+				+ @" Gems\s+label_name: Top 80%\s+label_amount: " + prize( "TopEighty" ) + " Gems", second );
+			Assert.Matches( @"label_display_name: Player\s+label_income_per_second: \$2/sec\s+label_percentile: Top 25%", second );
 			Assert.Matches( @"label_display_name: Ann Lee\s+label_income_per_second: \$500/sec", second );
 			Assert.Contains( "\"TournamentManager::ID\":\"t1\"", run.save_text() );
 			Assert.Matches( "\"display_name\" : \"Player\",\\s+\"tier_type\"\\s+: \"Bronze\"", File.ReadAllText( server ) );
 
-			// Session 3: still enrolled after the restart; once the tournament concludes, its state popup claims the Top 50% reward.
+			// Session 3: still enrolled after the restart; once the tournament concludes, its state popup shows the Top 1% prize and claims the Top 25% one.
 			int gems = gems_saved( run );
 			string third = run.play( "wait 5", "click ToastTournamentTimer on_click", "wait 3", "screen", "click ScreenTournamentLeaderboard dismiss",
 				"wait 3700", "click PopupVideoIncent dismiss", "wait 3", "screen", "click PopupTournamentState on_claim_click", "wait 3", "quit" );
 			Assert.DoesNotContain( "Exception", third );
 			Assert.Contains( "[ScreenTournamentLeaderboard]", third );
-			Assert.Contains( "[PopupTournamentState]", third );
-			Assert.Equal( gems + 40, gems_saved( run ) );
+			Assert.Matches( @"\[PopupTournamentState\][^\[]+label_name: Top 1%\s+label_amount: " + prize( "TopOne" ) + " Gems", third );
+			Assert.Equal( gems + prize( "TopTwentyFive" ), gems_saved( run ) );
 
 			// Session 4, with the tournament still concluding: the claim is kept and a second one gives nothing.
 			schedule( tournament, server, DateTime.UtcNow.AddHours( -2 ) );
 			string fourth = run.play( "wait 5", "screen", "click PopupTournamentState on_claim_click", "wait 3", "quit" );
 			Assert.DoesNotContain( "Exception", fourth );
 			Assert.Contains( "[PopupTournamentState]", fourth );
-			Assert.Equal( gems + 40, gems_saved( run ) );
+			Assert.Equal( gems + prize( "TopTwentyFive" ), gems_saved( run ) );
 			Assert.Contains( "\"TournamentManager::RewardClaimed\":1", run.save_text() );
+		}
+
+		static readonly (string percentile, string name)[] BRACKETS = { ( "TopOne", "Top 1%" ), ( "TopTwo", "Top 2%" ), ( "TopThree", "Top 3%" ),
+			( "TopTen", "Top 10%" ), ( "TopTwentyFive", "Top 25%" ), ( "TopFifty", "Top 50%" ), ( "TopEighty", "Top 80%" ), ( "TopNinety", "Top 90%" ), ( "TopHundred", "Top 100%" ) };
+
+		/// <summary>The gems that the data gives a bracket of Earth's Bronze One league.</summary>
+		static int prize( string percentile )
+		{
+			JsonNode earth = JsonNode.Parse( File.ReadAllText( SettingsFeedbackTests.resources_file( "TournamentManager.json" ) ) )["components"][0]["fields"]["m_tournament_definitions"][0];
+			JsonNode bronze = earth["m_tournament_leagues"].AsArray().First( league => (string) league["m_tier_type"] == "Bronze" );
+			return (int) bronze["m_tournament_rewards"].AsArray().First( reward => (string) reward["m_percentile"] == percentile )["m_rewards"][0]["m_min_value"];
 		}
 
 		static JsonObject contestant( string id, string name, double income )

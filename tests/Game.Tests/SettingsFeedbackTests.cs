@@ -268,7 +268,7 @@ namespace Game.Tests
 			run.Environment["AB_OVERRIDES"] = Path.Combine( folder, "ab.json" );
 		}
 
-		static string resources_file( string name )
+		internal static string resources_file( string name )
 		{
 			for ( DirectoryInfo dir = new DirectoryInfo( AppContext.BaseDirectory ); dir != null; dir = dir.Parent )
 				if ( File.Exists( Path.Combine( dir.FullName, "Assets", "Resources", name ) ) )
