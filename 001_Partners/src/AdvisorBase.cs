@@ -765,10 +765,11 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
         }
 
         // The time of this activation is added to the saved total before the deactivation time is
-        // written; TimeActivated itself is not reset here.
+        // written; TimeActivated is then reset to the -1 sentinel.
         double seconds_activated = SaveSystem.get_double(m_save_key_seconds_activated, 0d) + Math.Max(0, Main.CurrentTime - TimeActivated);
         SaveSystem.set_double(m_save_key_seconds_activated, seconds_activated);
         TimeDeactivated = Main.CurrentTime;
+        TimeActivated = -1.0d;
     }
 
 
