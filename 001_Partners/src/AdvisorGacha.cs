@@ -546,6 +546,12 @@ public class AdvisorGacha
             // Removed so the same advisor is not drawn twice in one fill.
             candidates.Remove(entry);
             toRet++;
+
+            var puddle = Pool[(int)entry.Rarity];
+            if (puddle.Count >= puddle.Limit)
+            {
+                candidates.RemoveAll(x => x.Rarity == entry.Rarity);
+            }
         }
 
         return toRet;
@@ -676,9 +682,12 @@ public class AdvisorGacha
                     break;
             }
         }
-        // Written after every award; with a non-five-star winner the cooldown is 0, so the five
-        // star gate ends at the current spin count.
-        FiveStartCooldown = Statistics.get_num_gacha_spins(s_lineage_type) + cooldown;
+        // Written only when a five star wins, so lower rarity awards leave the five star gate in
+        // place.
+        if (SelectedAdvisor.Rarity == AdvisorRarity.FiveStar)
+        {
+            FiveStartCooldown = Statistics.get_num_gacha_spins(s_lineage_type) + cooldown;
+        }
 
         cooldown = 0;
         switch (CurrentTierType)
