@@ -154,8 +154,9 @@ public static class AdvisorGachaSale
             AreRequirementsMet = ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_HEAVY.Value;
         }
 
-        // Each passing check restarts the last sale timer, which delays the next automatic sale.
-        if (AreRequirementsMet)
+        // Each passing check while a sale is running restarts the last sale timer, which delays the
+        // next automatic sale.
+        if (IsAvailable)
         {
             TimeLastSale = Main.CurrentTime;
         }
