@@ -479,7 +479,11 @@ public class AutomationDataRequestMenuTycoon : AutomationDataRequestMenu
             int advisor_count = AdvisorManager.get_num_active_advisors(lineage);
             for (int index_advisor = 0; index_advisor < advisor_count; index_advisor++)
             {
-                active_advisors.Add(AdvisorManager.get_active_advisor(lineage, index_advisor));
+                AdvisorBase active_advisor = AdvisorManager.get_active_advisor(lineage, index_advisor);
+                if (active_advisor != null)
+                {
+                    active_advisors.Add(active_advisor);
+                }
             }
             List<PerkPrestige> prestige_perks = PerkManager.get_perks(lineage);
             for (int index_perk = 0; index_perk < prestige_perks.Count; index_perk++)
