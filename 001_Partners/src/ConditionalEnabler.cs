@@ -5,6 +5,7 @@ using System.Reflection;
 /// Sets each listed component's enabled property to Application.isPlaying, so they are off in edit
 /// mode and on in play mode.
 /// </summary>
+[ExecuteInEditMode]
 public class ConditionalEnabler : MonoBehaviour
 {
 	[SerializeField]
