@@ -37,10 +37,10 @@ public static class FacebookRewardManager
 	/// </summary>
 	public static bool IsAvailable { get { return GCFacebookManager.Instance.IsLoggedIn || !(PlayerManager.Level < ABVariables.SOCIAL_REQUIRED_LEVEL.Value); } }
 	/// <summary>
-	/// Indexes the requirement list by the saved tier without a range check, so the tier must stay
-	/// below the number of parsed requirements.
+	/// Indexes the requirement list by the saved tier; a tier without a parsed requirement is
+	/// treated as unreachable.
 	/// </summary>
-	public static int NumFriendsRequired { get { return s_friend_count_requirements[CurrentFriendTier]; } }
+	public static int NumFriendsRequired { get { return s_friend_count_requirements.is_index_valid(CurrentFriendTier) ? s_friend_count_requirements[CurrentFriendTier] : int.MaxValue; } }
 	public static RewardPlayerResource CurrentFriendReward { get { return s_friend_rewards.is_index_valid(CurrentFriendTier) ? s_friend_rewards[CurrentFriendTier] : null; } }
 
 	public static string DescriptionUnavailable
