@@ -37,13 +37,14 @@ public class GameNotificationLeftWithoutPerks : GameNotificationImmediate
             for (int a = 1; a < EnumList.LINEAGE_TYPE.Length; a++)
             {
                 LineageType lineage_type = EnumList.LINEAGE_TYPE[a];
+                // is_perk_relevent compares against m_lineage_type, so it holds the searched
+                // lineage while searching and is reset when that lineage has no match.
+                m_lineage_type = lineage_type;
                 if (PerkManager.get_perks(lineage_type).Find(x => is_perk_relevent(x)) != null)
                 {
-                    // is_perk_relevent compares against m_lineage_type, which is still Invalid
-                    // while searching, so its currency check looks up the Invalid key.
-                    m_lineage_type = lineage_type;
                     break;
                 }
+                m_lineage_type = LineageType.Invalid;
             }
 
             return m_lineage_type != LineageType.Invalid;
