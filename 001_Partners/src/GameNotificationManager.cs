@@ -313,7 +313,7 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
 				
 				if (notification_count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value) {
                     // Reschedule notifications to tomorrows day 1 time.
-					for (int idx = notif_list.Count - 1; idx >= 1 && notif_list.Count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; idx--) {
+					for (int idx = notif_list.Count - 1; idx >= 1 && notif_list.Count + (DateTime.Now.Day == day_list[i] ? DailyFiredCount : 0) > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; idx--) {
 						if (notif_list[idx].IgnoreDailyLimit) {
 							continue;
 						}
