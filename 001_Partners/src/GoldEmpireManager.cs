@@ -107,11 +107,14 @@ public class GoldEmpireManager : MonoBehaviourSingleton<GoldEmpireManager>
         }
 
         AdvisorBase advisor = get_advisor(kingdom_type);
+        // get_advisor can return null for Invalid or transition kingdoms, or when no lineage
+        // definition matches; there is nothing to claim for those.
+        if (advisor == null) {
+            return;
+        }
         // Grants enough copies for max level in a single claim; the saved flag stops repeat
         // grants.
         advisor.increment_count(AdvisorManager.AdvisorCountForMaxLevel, AdvisorSource.GoldEmpire);
-        // get_advisor can return null for Invalid or transition kingdoms, so the call above would
-        // throw for those.
         SaveSystem.set_bool(SAVE_KEY_ADVISOR_CLAIMED[kingdom_type], true);
 
         if (on_gold_empire_advisor_claimed_event != null) {
