@@ -35,13 +35,19 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
 	#region Private Methods
 	private InputState fetch_editor_input()
 	{
-		if(Input.GetMouseButtonDown(0)) return InputState.NewTouch;
+		if(Input.GetMouseButtonDown(0))
+		{
+			WorldPoint = get_world_point();
+			return InputState.NewTouch;
+		}
 		if(Input.GetMouseButtonUp(0)) return InputState.Release;
 		if(Input.GetMouseButton(0))
 		{
 			Vector2 world_point = get_world_point();
 			// Movement under DRAG_THRESHOLD from the last stored WorldPoint counts as a hold.
-			return (world_point - WorldPoint).magnitude < DRAG_THRESHOLD ? InputState.Hold : InputState.Drag;
+			InputState state = (world_point - WorldPoint).magnitude < DRAG_THRESHOLD ? InputState.Hold : InputState.Drag;
+			WorldPoint = world_point;
+			return state;
 		}
 		return InputState.None;
 	}
@@ -66,8 +72,9 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
 	
 	private Vector3 get_world_point()
 	{
-		// Uses touch 0, so it needs at least one touch.
-		return Main.Camera.ScreenToWorldPoint(Input.GetTouch(0).position);
+		// Uses touch 0 when present, otherwise the mouse position.
+		Vector3 screen_point = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+		return Main.Camera.ScreenToWorldPoint(screen_point);
 	}
 	
 	private void Update()

@@ -13,6 +13,7 @@ namespace UnityEngine
 		// Like the device: asking for a touch that is not there is an error.
 		public static Touch GetTouch(int index) => s_touches[index];
 
+		public static Vector3 mousePosition => Vector3.zero;
 		public static bool GetMouseButton(int button) => false;
 		public static bool GetMouseButtonDown(int button) => false;
 		public static bool GetMouseButtonUp(int button) => false;
