@@ -283,7 +283,7 @@ public class LuckyEventManager : MonoBehaviourSingleton<LuckyEventManager>
         if (TimeNextEvent < Main.CurrentTime ||
             SecondsUntilNextEvent > s_cooldown_tiers[CooldownTierCurrent].Value)
         {
-            TimeNextEvent = Main.CurrentTime + s_cooldown_tiers[CooldownTierCurrent].Value * POLL_RATE;
+            TimeNextEvent = Main.CurrentTime + s_cooldown_tiers[CooldownTierCurrent].Value;
         }
 
         MonoBehaviourSingleton<LuckyEventManager>.start_coroutine(timer_coroutine(), ref s_coroutine_timer);
