@@ -292,7 +292,10 @@ public class Main : MonoBehaviourSingleton<Main> {
             s_save_delay_cloud = 0f;
 
         if ( force_cloud )
+        {
             s_is_cloud_save_forced = force_cloud;
+            s_save_delay_cloud = 0f;
+        }
     }
     #endregion
 
