@@ -15,6 +15,7 @@ public class OnClickRepeater : MonoBehaviour
 
 	private WaitForSeconds m_wait_for_delay;
 	private WaitForSeconds m_wait_for_click;
+	private bool m_sending_press;
 
 	#region Properties
 	public string Message
@@ -39,6 +40,12 @@ public class OnClickRepeater : MonoBehaviour
 	#region Events
 	private void OnPress(bool is_pressed)
 	{
+		// The repeated OnPress sent by this component is not a press change.
+		if (m_sending_press)
+		{
+			return;
+		}
+
 		// Any press change, including release, cancels the running repeat.
 		this.StopAllCoroutines();
 
@@ -68,7 +75,15 @@ public class OnClickRepeater : MonoBehaviour
 			// OnPress receivers get true as if still pressed; other messages may have no receiver.
 			if (m_message == ON_PRESS)
 			{
-				this.SendMessage(ON_PRESS, true);
+				m_sending_press = true;
+				try
+				{
+					this.SendMessage(ON_PRESS, true);
+				}
+				finally
+				{
+					m_sending_press = false;
+				}
 			}
 			else
 			{
