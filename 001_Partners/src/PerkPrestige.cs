@@ -129,7 +129,7 @@ public class PerkPrestige : PerkBase
 			amount *= coefficient;
 		}
 
-		return new PlayerResourceChangeData(PlayerResourceType, Math.Ceiling(amount));
+		return new PlayerResourceChangeData(m_requirement.PlayerResourceType, Math.Ceiling(amount));
 	}
 
 	public void patch()
