@@ -39,7 +39,7 @@ public class PopupAdvisorGachaSale : PopupBase
 
         double percent = AdvisorGachaSale.get_max_percent_off();
         // Rounds up to a whole percent. For example, 0.333 is shown as 34.
-        UIHelper.set_loc(m_label_percent_off, "LABEL_PERCENT_OFF", Math.Ceiling(percent * 100).ToString("N0"));
+        UIHelper.set_loc(m_label_percent_off, "LABEL_PERCENT_OFF", Math.Ceiling((decimal)percent * 100).ToString("N0"));
 
         StartCoroutine(timer_coroutine());
     }
