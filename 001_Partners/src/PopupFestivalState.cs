@@ -127,6 +127,12 @@ public class PopupFestivalState : PopupBase
         FestivalManager.on_festival_state_changed_event += on_festival_state_changed_listener;
     }
 
+    protected override void remove_listeners()
+    {
+        base.remove_listeners();
+        FestivalManager.on_festival_state_changed_event -= on_festival_state_changed_listener;
+    }
+
     // Event Handlers
 
     private void on_festival_state_changed_listener()
