@@ -448,6 +448,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 
         if (!NetworkStateManager.isConnected)
         {
+            s_requester_web_redirect = null;
             show<PopupNoInternet>();
             return;
         }
@@ -534,13 +535,14 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
         }
 
         // Timed out with a video still awaiting its result, so the "video not ready" pop-up is
-        // flagged and the destination is cleared. That stops later failure events from flagging it
-        // again.
+        // flagged and the destination and requester are cleared. That stops later failure events
+        // from flagging it again.
         if (s_requester_web_redirect != null
             && IncentivizeManager.LastWebRedirectDestination == WebRedirectDestination.VideoProvider)
         {
             IncentivizeManager.LastWebRedirectDestination = WebRedirectDestination.Invalid;
             PopupVideoNotReady.Pending = true;
+            s_requester_web_redirect = null;
         }
 
         dismiss_web_redirect_ux();
