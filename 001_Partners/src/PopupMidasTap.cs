@@ -149,7 +149,7 @@ public class PopupMidasTap : PopupBase
 
         UIHelper.set_loc(m_label_tier_new, "LABEL_LVL", TapManager.MidasTierCurrent + 1);
 
-        if (TapManager.MidasTierCurrent >= TapManager.MidasTierMax)
+        if (TapManager.MidasTierCurrent < TapManager.MidasTierMax)
         {
             double multiplier_delta = TapManager.MidasTapCoefficientNext - TapManager.MidasTapCoefficient;
 
