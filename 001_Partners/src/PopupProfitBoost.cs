@@ -136,6 +136,7 @@ public class PopupProfitBoost : PopupBase
         // the popup just refreshes.
         if (m_refill_duration <= float.Epsilon || ProfitBoostManager.get_seconds_remaining(active_lineage) <= 0.0)
         {
+            yield return null;
             m_refilling_coroutine = null;
             refresh();
             yield break;
