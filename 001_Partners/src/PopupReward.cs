@@ -150,7 +150,7 @@ public class PopupReward : PopupBase
         base.on_dismiss_start();
         m_incent_successful = false;
 
-        if (m_widget_festival_crate != null)
+        if (m_widget_festival_crate != null && m_widget_festival_crate != m_widget_reward_crate)
             m_widget_festival_crate.return_to_pool();
 
         m_widget_festival_crate = null;
