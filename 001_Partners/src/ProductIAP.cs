@@ -89,7 +89,11 @@ public abstract class ProductIAP : ProductBase
 		PriceTier = PriceTier.One;
 		// Tier one is the fallback when the store's USD price cannot be parsed.
 		float price_value = (float) ProductManager.USD_PRICE[PriceTier.One];
-		float.TryParse(Offer.USDPrice, out price_value);
+		float parsed_price;
+		if(float.TryParse(Offer.USDPrice, out parsed_price))
+		{
+			price_value = parsed_price;
+		}
 		PriceTier = ProductManager.get_price_tier(price_value);
 		Offer.consumable_info.TryGetValue(OfferKey, out m_base_amount);
 	}
