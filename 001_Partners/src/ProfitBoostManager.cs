@@ -220,9 +220,9 @@ public class ProfitBoostManager : MonoBehaviourSingleton<ProfitBoostManager>
 		s_income_multiplier_effect[lineage_type].Multiplier = s_tiers[tier_next].IncomeCoefficient;
 		s_income_multiplier_effect[lineage_type].set_time(ABVariables.PROFIT_BOOST_DURATION.Value);
 
-		// get_tier_current is read after the timer is set, so it reflects the saved tier. At
-		// TierMax the saved tier is already the top tier.
-		if (get_tier_current(lineage_type) < TierMax)
+		// get_tier_current is read after the timer is set, so it reflects the saved tier. The
+		// saved tier is written whenever it differs from the tier just bought.
+		if (get_tier_current(lineage_type) != tier_next)
 		{
 			SaveSystem.set_int(SAVE_KEY_TIER[lineage_type], tier_next);
 		}
