@@ -30,14 +30,19 @@ public class RenderQueueModifier : MonoBehaviour
 
     #region MonoBehaviour functions
     /// <summary>
-    /// Runs in edit mode too, so it returns early until Awake has found a target; m_renderers and
-    /// m_targets are only filled when m_target was set at Awake time.
+    /// Runs in edit mode too, so it returns early while no target is set; m_renderers and
+    /// m_targets are filled here when m_target was set after Awake ran.
     /// </summary>
     private void Update()
     {
         if (m_target == null)
         {
             return;
+        }
+
+        if (m_renderers == null)
+        {
+            Awake();
         }
 
         if (!Application.isPlaying && !PreviewInEditor)
