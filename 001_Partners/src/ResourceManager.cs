@@ -10,6 +10,7 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager>
 	///-------------------------------------------------------------------------------------------------
 	private static Dictionary<int, List<Component>> s_pool_objects						= new Dictionary<int, List<Component>>();
 	private static Dictionary<int, ResourceRequest> s_requests							= new Dictionary<int,ResourceRequest>();
+	private static Dictionary<int, AssetBundleRequest> s_bundle_requests				= new Dictionary<int, AssetBundleRequest>();
 
 
 
@@ -389,10 +390,8 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager>
 			return null;
 		}
 
-		// After completion the entry stays as a null value, so the TryGetValue above succeeds, a
-		// new load is never started and later calls return null until clear_request removes the
-		// key.
-		s_requests[resource_id.ID] = null;
+		// After completion the entry is removed, so a later call starts a new load for this id.
+		s_requests.Remove(resource_id.ID);
 		return resource_request.asset as T;	
 	}
 
@@ -411,7 +410,18 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager>
 
 		if (resource_id.IsLoadedAsync)
 		{
-			loaded_resource = load_async<T>(resource_id, full_path);
+			AssetBundleRequest bundle_request = null;
+			if (s_bundle_requests.TryGetValue(resource_id.ID, out bundle_request) == false)
+			{
+				bundle_request = asset_bundle.LoadAssetAsync<T>(full_path);
+				s_bundle_requests[resource_id.ID] = bundle_request;
+			}
+
+			if (bundle_request != null && bundle_request.isDone)
+			{
+				s_bundle_requests.Remove(resource_id.ID);
+				loaded_resource = bundle_request.asset as T;
+			}
 		}
 		else
 		{
