@@ -149,7 +149,7 @@ public class RetentionTreeLever
 	private bool set_next_lucky_event(LuckyEventType make_this_event)
 	{
 		double direct_next_amount = 0.0d;
-		double.TryParse(m_amount_to_give, out direct_next_amount);
+		double.TryParse(m_amount_to_give, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out direct_next_amount);
 
 		// Amounts of zero or less, or ones that fail to parse, grant nothing and leave the lever
 		// unpulled.
