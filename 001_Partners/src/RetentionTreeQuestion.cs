@@ -50,7 +50,7 @@ public class RetentionTreeQuestion
 		double right_side = 0.0d;
 		// A value of zero or less, or one that fails to parse, leaves m_direct_value unset, so the
 		// question never matches.
-		double.TryParse(m_raw_value_to_check_against, out right_side);
+		double.TryParse(m_raw_value_to_check_against, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out right_side);
 
 		if (right_side > 0)
 		{
