@@ -211,7 +211,7 @@ public class ScreenAdvisorSelection : ScreenScrollable
     // Returns nothing while hidden; refresh can run before the screen shows.
     if(!IsShowing)
     {
-      return new ISortable[0];
+      return new AdvisorBase[0];
     }
 
     var advisors_all = AdvisorManager.get_advisors(m_lineage_type, true);
@@ -348,7 +348,7 @@ public class ScreenAdvisorSelection : ScreenScrollable
 
   private LineageType get_next_lineage_type()
   {
-    switch(KingdomManager.ActiveLineage)
+    switch(m_lineage_type)
     {
       case LineageType.Earth:
         return KingdomManager.is_lineage_unlocked(LineageType.Space) ? LineageType.Space : LineageType.Invalid;
