@@ -279,7 +279,7 @@ public class ScreenCloudPatch : ScreenBase
 		else {
 			target_name = value.ToLower();
 		}
-		if (m_admin_user.FullName.ToLower().Contains(target_name) || m_admin_user.Id == target_id_string) {
+		if (m_admin_user != null && (m_admin_user.FullName.ToLower().Contains(target_name) || m_admin_user.Id == target_id_string)) {
 			m_input_user_id.value = m_admin_user.Id;
 			UIHelper.set_value(m_label_user_id, m_admin_user.FullName);
 		}
