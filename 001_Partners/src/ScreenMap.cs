@@ -258,6 +258,10 @@ public class ScreenMap : ScreenScrollable
 
 		// Stops any snap or scroll in progress before the switch starts.
 		StopAllCoroutines();
+		// A stopped snap leaves its input requests on the HUDs and the toaster.
+		UIManager.HUDTop.enable_input(this);
+		UIManager.HUDBottom.enable_input(this);
+		UIManager.Toaster.enable_input(this);
 		StartCoroutine(switch_lineage_coroutine(lineage_type));
 	}
 
