@@ -416,8 +416,8 @@ public class ScreenPrestige : ScreenScrollable
 
   private void refresh_buttons()
   {
-    NGUITools.SetActive(m_button_perks_active, false);
-    NGUITools.SetActive(m_button_perks_inactive, false);
+    NGUITools.SetActive(m_button_perks_active, !m_show_active_perks);
+    NGUITools.SetActive(m_button_perks_inactive, m_show_active_perks);
   }
 
   private void show_currency_prestige_flyoffs()
