@@ -356,7 +356,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 			return;
 		}
 
-		// Any state not listed here, such as Ducking, Ducked or FadingOut, is raised back to full
+		// Any state not listed here, such as Ducking or Ducked, is raised back to full
 		// volume.
 		switch (s_music_state)
 		{
@@ -364,6 +364,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 			case MusicState.Playing:
 			case MusicState.Paused:
 			case MusicState.FadingIn:
+			case MusicState.FadingOut:
 			case MusicState.Lifting:
 			{
 				return;
@@ -411,6 +412,14 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 		{
 			source.volume = volume_end;
 			s_music_state = state_end;
+			if (state_end == MusicState.Stopped)
+			{
+				source.Stop();
+			}
+			else if (state_end == MusicState.Paused)
+			{
+				source.Pause();
+			}
 			yield break;
 		}
 
