@@ -230,20 +230,19 @@ public class TapManager : MonoBehaviourSingleton<TapManager>
             if (args.Length != 2)
             {
                 // Any malformed entry stops parsing. Tiers parsed before it are kept and later
-                // ones are dropped, and the save-key loop below never runs, so lineages without a
-                // key in s_save_keys_midas_tier will throw when their tier is looked up.
-                return;
+                // ones are dropped, and the rest of setup still runs.
+                break;
             }
 
             int tap_coefficient = 0;
             if (!int.TryParse(args[0], out tap_coefficient))
             {
-                return;
+                break;
             }
             int cost = 0;
             if (!int.TryParse(args[1], out cost))
             {
-                return;
+                break;
             }
 
             s_midas_tiers.Add(new MidasTier() { TapCoefficient = tap_coefficient, Cost = cost });
