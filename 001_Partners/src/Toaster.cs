@@ -148,7 +148,10 @@ public class Toaster : UIBase
         // stays visible instead of vanishing at once.
         GameHelper.wait_to_call(this, () =>
         {
-            NGUITools.SetActive(m_faded_background, false);
+            if (m_faded_background_requests == 0)
+            {
+                NGUITools.SetActive(m_faded_background, false);
+            }
         }, m_tween_alpha_background.duration, false);
     }
 
