@@ -1604,7 +1604,9 @@ public class TournamentManager : MonoBehaviourSingleton<TournamentManager>
         s_save_key_date_cached = string.Format(SAVE_KEY_DATE_CACHED, EnumCache.LINEAGE_TYPE[lineage_type]);
         if (DateCached < s_date_active)
         {
+            string active_tournament_id = s_active_tournament_id;
             clear_data();
+            s_active_tournament_id = active_tournament_id;
             DateCached = s_date_active;
         }
 
