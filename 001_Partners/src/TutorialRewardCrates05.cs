@@ -41,6 +41,13 @@ public class TutorialRewardCrates05 : TutorialInteractionHighlight
 		ScreenAdvisorGachaSpin.on_show_spin_again_event += on_show_spin_again_listener;
 	}
 
+	protected override void remove_listeners()
+	{
+		base.remove_listeners();
+		PopupBase.on_popup_dismiss_event -= on_popup_dismiss_listener;
+		ScreenAdvisorGachaSpin.on_show_spin_again_event -= on_show_spin_again_listener;
+	}
+
 	private void on_show_spin_again_listener()
 	{
 		dismiss();
