@@ -52,6 +52,7 @@ public class TutorialRewardCrates06 : TutorialInteractionHighlight
 	{
 		// Unsubscribes before dismissing, so a later screen dismissal cannot dismiss again.
 		ScreenBase.on_screen_dismiss_event -= on_screen_dismiss_listener;
+		ScreenAdvisorGachaSpin.on_gacha_user_choice_event -= on_gacha_user_choice_listener;
 		dismiss();
 	}
 
