@@ -15,10 +15,11 @@ namespace UI.Partners
 
         public override void return_to_pool()
         {
-            // Resets tint and effects before pooling, so a reused portrait does not keep the last
-            // caller's look.
+            // Resets tint, effects and body visibility before pooling, so a reused portrait does not
+            // keep the last caller's look.
             set_tint( Color.white );
             enable_effects( true );
+            show_body( true );
             
             base.return_to_pool();
         }
