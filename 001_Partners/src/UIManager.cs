@@ -670,7 +670,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 		if (!visible && UIManager.get_faded_request_count(is_3D_request) != 0) { return; }
 
 		// Lets prevent overlapping 2D and 3D alpha tweens. May produce undesired results otherwise.
-		if (!is_3D_request && UIManager.get_faded_request_count(is_3D_request) > 0)
+		if (!is_3D_request && UIManager.get_faded_request_count(true) > 0)
 		{
 			// The 2D and 3D tweens never run against each other. When a 2D dim turns on, the 3D
 			// dim is played the opposite way, and when it turns off, the 3D dim is played forward
