@@ -10,6 +10,7 @@ public class VisualEffectTimeScaled : VisualEffectBase
 	public override bool on_spawned(float duration_override = -1f)
 	{
 		m_current_time = 0f;
+		m_time_scale = 1f;
 
 		float duration = 0f;
 		float length = 0f;
@@ -69,6 +70,11 @@ public class VisualEffectTimeScaled : VisualEffectBase
 		{
 			ParticleSystem particle_system = m_particle_systems[i];
 			
+			if (particle_system == null)
+			{
+				continue;
+			}
+
 			// Each system is scrubbed by setting its time and stops being driven once past its own
 			// end.
 			if (particle_system.time < (particle_system.duration+particle_system.startDelay + particle_system.startLifetime))
