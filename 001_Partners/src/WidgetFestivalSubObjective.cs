@@ -71,13 +71,13 @@ public class WidgetFestivalSubObjective : MonoBehaviour
         NGUITools.SetActive(m_display_complete, progress >= goal || m_sub_objective.IsClaimed);
         NGUITools.SetActive(m_display_incomplete, progress < goal && !m_sub_objective.IsClaimed);
         NGUITools.SetActive(m_display_locked, isLocked);
-        NGUITools.SetActive(m_display_ready, !m_sub_objective.IsClaimed);
+        NGUITools.SetActive(m_display_ready, progress >= goal && !m_sub_objective.IsClaimed);
         NGUITools.SetActive(m_display_unlocked, !isLocked);
     }
 
     private void add_listeners()
     {
-        // Never unsubscribed; the handler skips inactive or empty rows.
+        // Unsubscribed in OnDestroy; the handler skips inactive or empty rows.
         PlayerResource.on_currency_festival_changed_event += on_currency_festival_changed_listener;
     }
 
@@ -92,5 +92,10 @@ public class WidgetFestivalSubObjective : MonoBehaviour
     private void Awake()
     {
         add_listeners();
+    }
+
+    private void OnDestroy()
+    {
+        PlayerResource.on_currency_festival_changed_event -= on_currency_festival_changed_listener;
     }
 }
