@@ -260,7 +260,12 @@ public class WidgetGoldEmpireFranchise : MonoBehaviour
 
     private void Awake()
     {
-        // Never unsubscribed; only changes to this panel's franchise trigger a refresh.
+        // Unsubscribed on destroy; only changes to this panel's franchise trigger a refresh.
         BuildingFranchise.on_franchise_palette_changed_event += on_franchise_palette_changed_listener;
+    }
+
+    private void OnDestroy()
+    {
+        BuildingFranchise.on_franchise_palette_changed_event -= on_franchise_palette_changed_listener;
     }
 }
