@@ -23,7 +23,7 @@ public class WidgetIcon3D : MonoBehaviour
 
 		// Destroy is deferred, so the old children may still exist for the rest of this frame.
 		GameHelper.add_child_to_parent(obj.transform, m_transform);
-		NGUITools.SetLayer(obj, obj.layer);
+		NGUITools.SetLayer(obj, gameObject.layer);
 
 		var renderers = obj.GetComponentsInChildren<SpriteRenderer>();
 		// Drawn one order behind to sit under other sprites.
