@@ -57,7 +57,7 @@ public class WidgetLineageDisplay : MonoBehaviour
     }
     /// <summary>
     /// Listeners are added only when a festival widget exists, since they only matter for its
-    /// state. They are added in Awake and never removed.
+    /// state. They are added in Awake and removed in OnDestroy.
     /// </summary>
     private void Awake()
     {
@@ -66,6 +66,11 @@ public class WidgetLineageDisplay : MonoBehaviour
             DownloadManager.on_bundle_load_succeeded_event += on_bundle_load_succeeded_event;
             FestivalManager.on_festival_state_changed_event += on_festival_state_changed_listener;
         }
+    }
+    private void OnDestroy()
+    {
+        DownloadManager.on_bundle_load_succeeded_event -= on_bundle_load_succeeded_event;
+        FestivalManager.on_festival_state_changed_event -= on_festival_state_changed_listener;
     }
 
     [Serializable]
