@@ -47,5 +47,10 @@ public class WidgetMapComingSoon : MonoBehaviour
 	{
 		KingdomManager.on_kingdom_progression_event += on_kingdom_progression_listener;
 	}
+
+	private void OnDestroy()
+	{
+		KingdomManager.on_kingdom_progression_event -= on_kingdom_progression_listener;
+	}
 	#endregion
 }
