@@ -40,7 +40,12 @@ public class WidgetMapTapIndicator : WidgetMapInfo
 	protected override void Awake()
 	{
 		base.Awake();
-		// Subscribes in Awake so the display updates while inactive; nothing here unsubscribes.
+		// Subscribes in Awake so the display updates while inactive; unsubscribes in OnDestroy.
 		TapManager.on_midas_tap_upgraded_event += on_midas_tap_upgraded_listener;
+	}
+
+	private void OnDestroy()
+	{
+		TapManager.on_midas_tap_upgraded_event -= on_midas_tap_upgraded_listener;
 	}
 }
