@@ -247,7 +247,7 @@ public class WidgetMaturationBar : MonoBehaviour
     #endregion
     #region Initialization
     /// <summary>
-    /// Listeners are added here and are not removed in this class.
+    /// Listeners are added here and removed in OnDestroy.
     /// </summary>
     private void Awake()
 	{
@@ -257,6 +257,15 @@ public class WidgetMaturationBar : MonoBehaviour
 		BuildingFranchise.on_franchise_income_changed_event		+= on_franchise_income_changed_listener;
 		BuildingFranchise.on_franchise_maturation_changed_event	+= on_franchise_maturation_changed_listener;
 		BuildingFranchise.on_franchise_palette_changed_event	+= on_franchise_palette_changed_listener;
+	}
+
+	private void OnDestroy()
+	{
+		BuildingBase.on_building_rebuild_event					-= on_building_rebuild_listener;
+		BuildingBase.on_building_upgraded_event					-= on_building_upgraded_listner;
+		BuildingFranchise.on_franchise_income_changed_event		-= on_franchise_income_changed_listener;
+		BuildingFranchise.on_franchise_maturation_changed_event	-= on_franchise_maturation_changed_listener;
+		BuildingFranchise.on_franchise_palette_changed_event	-= on_franchise_palette_changed_listener;
 	}
 	#endregion
 }
