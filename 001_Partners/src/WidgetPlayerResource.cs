@@ -247,10 +247,11 @@ public class WidgetPlayerResource : MonoBehaviour
         if (m_icon != null)
         {
             string sprite_name;
-            // Throws if the type is missing from SPRITE_NAMES, so every new resource type needs an
-            // entry.
-            sprite_name = SPRITE_NAMES[player_resource_type];
-            m_icon.change_sprite(sprite_name, null);
+            // Types missing from SPRITE_NAMES keep the icon's current sprite.
+            if (SPRITE_NAMES.TryGetValue(player_resource_type, out sprite_name))
+            {
+                m_icon.change_sprite(sprite_name, null);
+            }
         }
         refresh();
     }
