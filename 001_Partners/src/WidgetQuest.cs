@@ -154,7 +154,7 @@ public class WidgetQuest : MonoBehaviour
 	private IEnumerator fill_progress_bar_coroutine()
 	{
 		//fill bar
-		float target_fill = get_fill_amount(Quest.Progress);
+		float target_fill = Mathf.Min(1f, get_fill_amount(Quest.Progress));
 		// Fills at a fixed speed per second, so with 0.1 a full bar takes about ten seconds.
 		while (m_progress_bar.fillAmount < target_fill)
 		{
@@ -194,6 +194,11 @@ public class WidgetQuest : MonoBehaviour
 	private void Awake()
 	{
 		QuestBase.on_quest_complete_event += on_quest_complete_listener;
+	}
+	
+	private void OnDestroy()
+	{
+		QuestBase.on_quest_complete_event -= on_quest_complete_listener;
 	}
 	#endregion
 }
