@@ -21,6 +21,8 @@ public class WidgetReward : MonoBehaviour
 			return;
 		}
 
+		NGUITools.SetActive(gameObject, true);
+
 		// clear the previous state
 		NGUITools.SetActive(m_widget_advisor, false);
 		NGUITools.SetActive(m_widget_player_resource, false);
