@@ -85,6 +85,10 @@ public class WidgetScrollableTournamentContestant : WidgetScrollable
 		{
 			set_facebook_texture();
 		}
+		else
+		{
+			set_portrait_texture();
+		}
 		
 		//refresh
 		refresh();
