@@ -24,8 +24,12 @@ public class WidgetWorldObjectBuilding : UnityEngine.MonoBehaviour {
 				m_world_object_building = null;
 			}
 		} else {
-			// Populating again without passing null first replaces the reference without returning
-			// the earlier model to the pool.
+			// Populating again without passing null first returns the earlier model to the pool
+			// before replacing the reference.
+			if (m_world_object_building != null) {
+				NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
+				m_world_object_building.return_to_pool();
+			}
 			m_world_object_building = ResourceManager.create<WorldObjectBuilding>(building.WorldObjectID, m_world_object_anchor);
 			
 			// The layer is saved before SetLayer changes it, because the release path needs it.
