@@ -143,6 +143,13 @@ public class ScreenFestivalObjectives : ScreenScrollable
         FestivalManager.on_festival_state_changed_event += on_festival_state_changed_listener;
     }
 
+    protected override void remove_listeners()
+    {
+        base.remove_listeners();
+
+        FestivalManager.on_festival_state_changed_event -= on_festival_state_changed_listener;
+    }
+
     private void on_festival_state_changed_listener()
     {
         fetch_seconds();
