@@ -62,7 +62,8 @@ namespace Game.Tests
 			commands.AddRange( new[] { "wait 5", "screen", "click ToastProfitBoost on_click", "wait 1", "screen", "click PopupProfitBoost on_activate_click", "wait 1", "screen",
 				"click PopupProfitBoost dismiss", "wait 14400", "screen", "quit" } );
 
-			string output = new PlayerRun().play( commands.ToArray() );
+			PlayerRun run = new PlayerRun();
+			string output = run.play( commands.ToArray() );
 			Assert.DoesNotContain( "Exception", output );
 			Assert.Contains( "label_multiplier_next: x2 profits", output );
 			Assert.Contains( "label_timer: 3:59:5", output );
@@ -70,6 +71,17 @@ namespace Game.Tests
 			Assert.Equal( 2 * per_second[0], per_second[2], 2 );	// PROFIT_BOOST_TIERS: the first tier is x2 for 20 gems
 			Assert.Equal( per_second[0], per_second[3], 2 );		// PROFIT_BOOST_DURATION: it ends after 4 hours
 			Assert.Equal( premium[0] - 20, premium[2] );
+
+			// The save as a refilled x3 boost that ran out while the game was closed leaves it, with the 20 gems of a new boost:
+			// the new boost is the first tier again, shown and saved as such.
+			run.set_saved( "int", "ProfitBoostManager::IncomeMultiplierTierA", 1 );
+			run.set_saved( "double", "ProfitBoostManager::IncomeMultiplierEffectADateEnd", 0 );
+			run.set_saved( "double", "ResourceCurrencyPremium", 20 );
+			string again = run.play( new[] { "wait 5", "click PopupOfflineIncome on_decline_click", "wait 2" }.Concat( CLOSE_OFFERS ).Concat( new[] { "click ToastProfitBoost on_click", "wait 1",
+				"click PopupProfitBoost on_activate_click", "wait 1", "screen", "quit" } ).ToArray() );
+			Assert.DoesNotContain( "Exception", again );
+			Assert.Matches( @"\[PopupProfitBoost\][^\[]+label_multiplier_current: x2", again );
+			Assert.Contains( "\"ProfitBoostManager::IncomeMultiplierTierA\":0", run.save_text() );
 		}
 
 		[Fact]
