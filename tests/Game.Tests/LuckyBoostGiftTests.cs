@@ -36,13 +36,21 @@ namespace Game.Tests
 		[Fact]
 		public void the_first_lucky_event_comes_to_its_toast_and_accepting_it_pays_the_sum_it_shows()
 		{
-			string output = new PlayerRun().play( FIRST_LUCKY_EVENT.Concat( new[] { "screen", "click ToastLuckyEvent on_click", "wait 1", "screen", "click PopupLuckyEvent on_accept_click", "screen", "quit" } ).ToArray() );
+			PlayerRun run = new PlayerRun();
+			string output = run.play( FIRST_LUCKY_EVENT.Concat( new[] { "screen", "click ToastLuckyEvent on_click", "wait 1", "screen", "click PopupLuckyEvent on_accept_click", "screen", "quit" } ).ToArray() );
 			Assert.DoesNotContain( "Exception", output );
 			Assert.Contains( "label: Lucky Event!", output );
 			// The first event is LUCKY_EVENTS_FIRST's "CurrencySoft,Small": a lump sum of soft currency.
 			double value = double.Parse( Regex.Match( output, @"\[PopupLuckyEvent\]\r?\n(?:  .*\r?\n)*?  label_event_value: \$([\d,]+)" ).Groups[1].Value.Replace( ",", "" ), CultureInfo.InvariantCulture );
 			double[] shown = cash( output );
 			Assert.InRange( shown[2] - shown[1], value, value + 10 );	// plus at most one maturation during the click
+
+			// Back after the next event's time has passed: the next one waits its whole cooldown (LUCKY_EVENTS_COOLDOWN_TIERS' first
+			// tier, 60 to 120 seconds), so none has come 55 seconds in.
+			run.set_saved( "double", "LuckyEventManager::DateNextEvent", 0 );
+			string early = run.play( "wait 5", "click PopupOfflineIncome on_decline_click", "wait 50", "screen", "quit" );
+			Assert.DoesNotContain( "Exception", early );
+			Assert.DoesNotContain( "Lucky Event!", early );
 		}
 
 		[Fact]
