@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 8: earning on the map (tap, buy, hold-upgrade, maturation, offline income, not enough currency),
+	/// <summary>Earning on the map (tap, buy, hold-upgrade, maturation, offline income, not enough currency),
 	/// each from the start, after the first tutorials (Franchise00-03) are played as their own steps ask.</summary>
 	public class EarnOnMapTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9: kingdoms, lineages and fast travel, each from the start, after the first tutorials (Franchise00-03).</summary>
+	/// <summary>Kingdoms, lineages and fast travel, each from the start, after the first tutorials (Franchise00-03).</summary>
 	public class FastTravelTests
 	{
 		static readonly string[] TUTORIALS = { "wait 5", "click TutorialFranchise00 dismiss", "wait 1", "click TutorialFranchise01 on_socket_click", "wait 4", "click TutorialFranchise03 on_socket_click", "wait 1" };

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 15: festivals and tournaments, each from the start.</summary>
+	/// <summary>Festivals and tournaments, each from the start.</summary>
 	public class FestivalsTournamentsTests
 	{
 		/// <summary>The free bronze spin hires an Earth advisor.</summary>

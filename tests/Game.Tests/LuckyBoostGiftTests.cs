@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 12: lucky events, profit boosts, the Midas tap and the daily gift, each from the start, after the
+	/// <summary>Lucky events, profit boosts, the Midas tap and the daily gift, each from the start, after the
 	/// first tutorials (Franchise00-03) and the achievements hint are played as their own steps ask.</summary>
 	public class LuckyBoostGiftTests
 	{

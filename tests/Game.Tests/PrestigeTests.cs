@@ -39,7 +39,7 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>Issue 11: prestige, perks and rebuild, each from the start as a player runs them.</summary>
+	/// <summary>Prestige, perks and rebuild, each from the start as a player runs them.</summary>
 	public class PrestigeTests : IClassFixture<PrestigeFixture>
 	{
 		static readonly string[] PRESTIGE = { "wait 3", "click HUDTop on_menu_click", "wait 2", "click ScreenMenu on_prestige_click", "wait 3", "screen",

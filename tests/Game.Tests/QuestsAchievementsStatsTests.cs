@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 13: quests, achievements and statistics, each from the start, after the first tutorials.</summary>
+	/// <summary>Quests, achievements and statistics, each from the start, after the first tutorials.</summary>
 	public class QuestsAchievementsStatsTests
 	{
 		// The first franchise completes Franchisee's first tier: TutorialAchievement00 points at the menu, 01 at the

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 14: the shop, reward crates, real-money products and VIP, each from the start, after the first tutorials.</summary>
+	/// <summary>The shop, reward crates, real-money products and VIP, each from the start, after the first tutorials.</summary>
 	public class ShopTests
 	{
 		// TutorialAchievement00 points at the menu, 01 at the achievements button; then the map is free again.
