@@ -681,11 +681,8 @@ public class AdvisorGacha
                     cooldown = ABVariables.ADVISOR_GACHA_COOLDOWN_RARITY_FIVE_GOLD.Value;
                     break;
             }
-        }
-        // Written only when a five star wins, so lower rarity awards leave the five star gate in
-        // place.
-        if (SelectedAdvisor.Rarity == AdvisorRarity.FiveStar)
-        {
+            // Written only when a five star wins, so lower rarity awards leave the five star gate
+            // in place.
             FiveStartCooldown = Statistics.get_num_gacha_spins(s_lineage_type) + cooldown;
         }
 
