@@ -313,7 +313,7 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
 				
 				if (notification_count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value) {
                     // Reschedule notifications to tomorrows day 1 time.
-					for (int idx = notif_list.Count - 1; idx >= 1 && notif_list.Count + (DateTime.Now.Day == day_list[i] ? DailyFiredCount : 0) > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; idx--) {
+					for (int idx = notif_list.Count - 1; idx >= 1 && notification_count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; idx--) {
 						if (notif_list[idx].IgnoreDailyLimit) {
 							continue;
 						}
@@ -335,6 +335,7 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
 						notifications_per_day[new_day].Add(notif_list[idx]);
 
 						notif_list.RemoveAt(idx);
+						notification_count--;
 						notifications_per_day[day_list[i]] = notif_list;
 					}
 				}
