@@ -15,21 +15,14 @@ public class WidgetWorldObjectBuilding : UnityEngine.MonoBehaviour {
 		m_building = building;
 		
 		// Restores the model's original layer before pooling it, so that its next world use
-		// renders correctly.
-		if (building == null) {
-			if (m_world_object_building != null) {
-				NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
-				
-				m_world_object_building.return_to_pool();
-				m_world_object_building = null;
-			}
-		} else {
-			// Populating again without passing null first returns the earlier model to the pool
-			// before replacing the reference.
-			if (m_world_object_building != null) {
-				NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
-				m_world_object_building.return_to_pool();
-			}
+		// renders correctly. Populating again returns the earlier model before taking a new one.
+		if (m_world_object_building != null) {
+			NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
+			
+			m_world_object_building.return_to_pool();
+			m_world_object_building = null;
+		}
+		if (building != null) {
 			m_world_object_building = ResourceManager.create<WorldObjectBuilding>(building.WorldObjectID, m_world_object_anchor);
 			
 			// The layer is saved before SetLayer changes it, because the release path needs it.
