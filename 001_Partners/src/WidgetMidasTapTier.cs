@@ -26,8 +26,8 @@ public class WidgetMidasTapTier : MonoBehaviour
 
 	private void Awake()
 	{
-		// Subscribed in Awake and removed in OnDestroy, so the static event does not keep this widget alive after
-		// destruction.
+		// Subscribed in Awake and removed in OnDestroy, so the static event does not keep this
+		// widget alive after destruction.
 		TapManager.on_midas_tap_upgraded_event += on_midas_tap_upgraded_listener;
 	}
 
