@@ -606,7 +606,7 @@ public class AdvisorManager : MonoBehaviourSingleton<AdvisorManager>
                 candidates.Add(advisor);
             }
         }
-        SortingHelper.sort(candidates, SortType.Weight, ascending: false);
+        SortingHelper.sort(candidates, SortType.Weight, ascending: true);
         for (int i = 0; i < SLOT_COUNT && candidates.Count > 0; ++i)
         {
             var advisor = candidates.pop();
