@@ -373,6 +373,9 @@ public class FestivalManager : MonoBehaviourSingleton<FestivalManager>
 
             if (objective.IsRewardReady)
                 is_reward_ready = true;
+
+            if (objective.Progress >= 1f)
+                ++num_objectives_complete;
         }
 
         // The event fires only when the unclaimed count grows; claiming rewards lowers it and

@@ -52,6 +52,8 @@ namespace Game.Tests
 			Assert.Contains( "\"Festival::EasterFestivalEasterObjective0\":1", saved );
 			Assert.Contains( "\"Festival::EasterFestivalEasterObjective0FestivalEasterObjective0Sub\":1", saved );
 			Assert.Contains( "\"ProductFestivalCrateBronzeNumPurchases\":1", saved );
+			// The claimed objective counts as complete in the save.
+			Assert.Contains( "\"FestivalManager::NumObjectivesComplete\":1", saved );
 
 			// Session 3: the eggs and the claimed prizes come back.
 			string kept = Regex.Match( saved, "\"ResourceCurrencyFestivalEaster\":(\\d+)" ).Groups[1].Value;
