@@ -78,9 +78,9 @@ public class PlayerResource : DefinitionBase
 
     public bool IsMaxed { get { return Amount >= AmountMax; } }
 
-    public double LimitDailyLuckyEvent { get { return SaveSystem.get_double(m_save_key_amount_daily_lucky_event, 0); } }
+    public double LimitDailyLuckyEvent { get { return m_player_resource_type == PlayerResourceType.CurrencyPremium ? ABVariables.CURRENCY_PREMIUM_DAILY_LIMIT_LUCKY_EVENT.Value : m_daily_limit_lucky_event; } }
 
-    public double LimitDailyTap { get { return SaveSystem.get_double(m_save_key_amount_daily_tap, 0); } private set { SaveSystem.set_double(m_save_key_amount_daily_tap, value); } }
+    public double LimitDailyTap { get { return m_daily_limit_tap; } private set { m_daily_limit_tap = value; } }
 
     /// <summary>
     /// Premium always uses the A/B variable limit. Other types treat a limit of zero or less as

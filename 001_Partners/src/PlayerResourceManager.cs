@@ -367,32 +367,32 @@ public class PlayerResourceManager : MonoBehaviourSingleton<PlayerResourceManage
         return s_resource_map[player_resource_type].AmountDailyTap;
     }
 
-    /// Get the daily amount earned so far.
+    /// Get the daily limit.
     /// <summary>
     /// <parameters>
     /// <param name="player_resource_type">The type to query.</param>
-    /// <returns>Returns the daily amount earned so far.  Zero if PlayerResourceType is invalid.</returns>
+    /// <returns>Returns the daily limit.  Zero if PlayerResourceType is invalid.</returns>
     /// </parameters>
     /// </summary>
     public static double get_limit_daily_lucky_event(PlayerResourceType player_resource_type)
     {
         if (!is_valid(player_resource_type)) { return 0; }
 
-        return s_resource_map[player_resource_type].AmountDailyLuckyEvent;
+        return s_resource_map[player_resource_type].LimitDailyLuckyEvent;
     }
 
-    /// Get the daily amount earned so far.
+    /// Get the daily limit.
     /// <summary>
     /// <parameters>
     /// <param name="player_resource_type">The type to query.</param>
-    /// <returns>Returns the daily amount earned so far.  Zero if PlayerResourceType is invalid.</returns>
+    /// <returns>Returns the daily limit.  Zero if PlayerResourceType is invalid.</returns>
     /// </parameters>
     /// </summary>
     public static double get_limit_daily_tap(PlayerResourceType player_resource_type)
     {
         if (!is_valid(player_resource_type)) { return 0; }
 
-        return s_resource_map[player_resource_type].AmountDailyTap;
+        return s_resource_map[player_resource_type].LimitDailyTap;
     }
 
     /// Get the maximum amount of this resource for diversity caps, if applicable
