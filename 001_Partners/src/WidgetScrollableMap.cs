@@ -267,7 +267,7 @@ public class WidgetScrollableMap : WidgetScrollable
 		for (int i = 0; i < m_sockets.Length; ++i)
 		{
 			// Only house sockets are checked; the first ready one in socket order wins.
-			if (m_sockets[i].Building.BuildingType == BuildingType.House && m_sockets[i].is_ready_to_milestone(has_info_expanded, is_mega))
+			if (m_sockets[i].Building != null && m_sockets[i].Building.BuildingType == BuildingType.House && m_sockets[i].is_ready_to_milestone(has_info_expanded, is_mega))
 			{
 				return m_sockets[i];
 			}
